@@ -1,0 +1,127 @@
+// Stand-in host: filter and sort contexts that element managers select ids with.
+using System;
+using System.Collections.Generic;
+using Syrofen.Support.Support;
+
+namespace Syrofen.Domain
+{
+    public class FilterContext
+    {
+        public FilterContext(IField aField, ComparisonOperator aComparisonOperator, object aValue, int aAlternativeID)
+        {
+            Field = aField;
+            ComparisonOperator = aComparisonOperator;
+            Value = aValue;
+            AlternativeID = aAlternativeID;
+        }
+
+        public IField Field { get; private set; }
+        public ComparisonOperator ComparisonOperator { get; private set; }
+        public object Value { get; private set; }
+        public int AlternativeID { get; private set; }
+
+        /// <summary>
+        /// True when the field's value for the id meets the comparison.
+        /// </summary>
+        public bool Accepts(int aId)
+        {
+            int comparison = Compare(Field.GetValue(aId), Value);
+            switch (ComparisonOperator)
+            {
+                case ComparisonOperator.EqualTo: return comparison == 0;
+                case ComparisonOperator.NotEqualTo: return comparison != 0;
+                case ComparisonOperator.LessThan: return comparison < 0;
+                default: return comparison > 0;
+            }
+        }
+
+        internal static int Compare(object aLeft, object aRight)
+        {
+            if (aLeft == null || aRight == null)
+            {
+                return (aLeft == null ? 0 : 1) - (aRight == null ? 0 : 1);
+            }
+            if (aLeft is string || aRight is string)
+            {
+                return string.Compare(aLeft.ToString(), aRight.ToString(), StringComparison.CurrentCultureIgnoreCase);
+            }
+            if (aLeft is bool || aRight is bool)
+            {
+                return Convert.ToBoolean(aLeft).CompareTo(Convert.ToBoolean(aRight));
+            }
+            return Convert.ToDouble(aLeft).CompareTo(Convert.ToDouble(aRight));
+        }
+    }
+
+    public class FilterContextCollection : List<FilterContext>
+    {
+        public FilterContextCollection()
+        {
+        }
+
+        public FilterContextCollection(int aCapacity) : base(aCapacity)
+        {
+        }
+
+        public void Add(IField aField, ComparisonOperator aComparisonOperator, object aValue)
+        {
+            Add(new FilterContext(aField, aComparisonOperator, aValue, 0));
+        }
+    }
+
+    public class SortContext
+    {
+        public SortContext(IField aField, bool aDescending)
+        {
+            Field = aField;
+            Descending = aDescending;
+        }
+
+        public IField Field { get; private set; }
+        public bool Descending { get; private set; }
+    }
+
+    public class SortContextCollection : List<SortContext>
+    {
+        public SortContextCollection()
+        {
+        }
+
+        public SortContextCollection(int aCapacity) : base(aCapacity)
+        {
+        }
+
+        /// <summary>
+        /// The ids that pass every filter, ordered by the sort contexts in turn.
+        /// </summary>
+        public static HmIDCollection Apply(IEnumerable<int> aIds, SortContextCollection aSortContexts, FilterContextCollection aFilterContexts)
+        {
+            List<int> ids = new List<int>();
+            foreach (int id in aIds)
+            {
+                if (aFilterContexts == null || aFilterContexts.TrueForAll(f => f.Accepts(id)))
+                {
+                    ids.Add(id);
+                }
+            }
+            if (aSortContexts != null && aSortContexts.Count > 0)
+            {
+                // Stable: equal keys keep their id order.
+                List<int> order = new List<int>(ids);
+                ids.Sort((a, b) =>
+                {
+                    foreach (SortContext sortContext in aSortContexts)
+                    {
+                        int comparison = FilterContext.Compare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b));
+                        if (comparison != 0)
+                        {
+                            return sortContext.Descending ? -comparison : comparison;
+                        }
+                    }
+                    return order.IndexOf(a).CompareTo(order.IndexOf(b));
+                });
+            }
+            return new HmIDCollection(ids);
+        }
+    }
+}

@@ -1,0 +1,114 @@
+// Stand-in host: the data set's interfaces that the module calls.
+using System.Collections;
+using Syrofen.Support.Support;
+using Syrofen.Support.Units;
+
+namespace Syrofen.Domain
+{
+    public delegate int ElementIdDelegate();
+
+    public enum ModelingElementType
+    {
+        ModelingElement = 0,
+        DomainElement = 1,
+        Element = 2,
+        SupportElement = 3,
+        Scenario = 10,
+        Alternative = 11,
+        SelectionSet = 12,
+        Junction = 55,
+        IdahoPipe = 69,
+        PipeBreakGroup = 152,
+        PipeBreakAnalysis = 153
+    }
+
+    public enum ComparisonOperator
+    {
+        EqualTo,
+        Equal = EqualTo,
+        Equals = EqualTo,
+        NotEqualTo,
+        LessThan,
+        GreaterThan
+    }
+
+    public interface IField
+    {
+        int Id { get; }
+        string Name { get; }
+        string Label { get; set; }
+        string Notes { get; set; }
+        string Category { get; set; }
+        FieldDataType FieldDataType { get; }
+        object GetValue(int id);
+        IDictionary GetValues(HmIDCollection ids);
+        IDictionary GetValues();
+    }
+
+    public interface IEditField : IField
+    {
+        object DefaultValue { get; }
+        void SetValue(int id, object value);
+        void SetValues(SetValuesOperation operation, object value);
+    }
+
+    public interface IUnitizedField : IField
+    {
+        double GetDoubleValue(int id);
+        UnitConversionManager.UnitIndex StorageUnitIndex { get; }
+        UnitConversionManager.UnitIndex WorkingUnitIndex { get; set; }
+    }
+
+    public interface IResultNonTimeVariantField : IField
+    {
+        object GetValue(int id, int scenarioID);
+    }
+
+    public interface ISelectableManager
+    {
+        object SelectElementIDs(SortContextCollection sortContexts, FilterContextCollection filterContexts);
+    }
+
+    public interface IModelingElementManager : ISelectableManager
+    {
+        int Count { get; }
+        HmIDCollection ElementIDs();
+        IField ModelingElementField(string name);
+    }
+
+    public interface IDomainElementManager : IModelingElementManager
+    {
+        IField DomainElementField(string name, string alternativeTypeName);
+        IField ResultField(string name, string resultRecordTypeName);
+    }
+
+    public interface IScenario
+    {
+        int Id { get; }
+        int AlternativeID(string alternativeTypeName);
+    }
+
+    public interface IScenarioManager : IModelingElementManager
+    {
+        int ActiveScenarioID { get; set; }
+        object Element(int id);
+    }
+
+    public interface IFieldManager
+    {
+        IField ModelingElementField(string name, ModelingElementType modelingElementType, int elementTypeID);
+        IField DomainElementField(string name, string alternativeTypeName, string domainElementTypeName);
+        IField AlternativeField(string name, string alternativeTypeName, string domainElementTypeName, int alternativeID);
+        IField ResultField(string name, string numericalEngineName, string resultRecordTypeName);
+    }
+
+    public interface IDomainDataSet
+    {
+        IFieldManager FieldManager { get; }
+        IScenarioManager ScenarioManager { get; }
+        IDomainElementManager DomainElementManager(int domainElementTypeID);
+        bool Exists(int id);
+        ModelingElementType ModelingElementType(int id);
+        int DomainElementTypeID(int id);
+    }
+}
