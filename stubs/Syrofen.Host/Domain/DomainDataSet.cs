@@ -143,7 +143,7 @@ namespace Syrofen.Domain
     /// the module, scenarios with their alternatives, and selection sets. Reads and writes the
     /// model file.
     /// </summary>
-    public class DomainDataSet : IDomainDataSet
+    public partial class DomainDataSet : IDomainDataSet
     {
         private readonly SortedDictionary<int, ModelingElementType> m_elementTypes = new SortedDictionary<int, ModelingElementType>();
         private readonly Dictionary<int, string> m_alternativeTypes = new Dictionary<int, string>();
