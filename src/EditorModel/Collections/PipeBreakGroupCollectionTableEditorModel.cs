@@ -16,22 +16,16 @@ using Syrofen.Support.Support;
 using Syrofen.Support.Units;
 using Syrofen.Support.User;
 
-using DataService = Syrofen.Framework.Application.DataService;
-using IDataService = Syrofen.Framework.Application.IDataService;
 using Domain = Syrofen.Water.PipeBreak;
 using Syrofen.Water.PipeBreak.Domain;
 using Syrofen.Water.PipeBreak.Calculations;
 using Syrofen.Water.PipeBreak.Calculations.Domain;
-using Syrofen.Water.PipeBreak.Domain.Collections;
 using Syrofen.Water.PipeBreak.Calculations.CalculationEngine;
 using Syrofen.Framework.Manager;
 using Syrofen.Domain;
 using Syrofen.Domain.ModelingObjects;
 using ModelingObjects = Syrofen.Domain.ModelingObjects;
 using Syrofen.Framework;
-using Syrofen.Framework.Resources;
-using Syrofen.Support.Resources;
-using Syrofen.Water.PipeBreak.EditorModel.Forms;
 #endregion Using Directives
 
 namespace Syrofen.Water.PipeBreak.EditorModel.Collections

@@ -5,7 +5,6 @@ using Syrofen.Framework.Adapting;
 using Syrofen.Framework.Manager;
 using Syrofen.Support.Support;
 
-using DomainCollections = Syrofen.Water.PipeBreak.Domain.Collections;
 #endregion Using Directives
 
 namespace Syrofen.Water.PipeBreak.EditorModel.Collections

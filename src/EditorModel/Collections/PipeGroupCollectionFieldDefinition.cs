@@ -4,15 +4,12 @@ using System.Windows.Forms;
 
 using Syrofen.Domain;
 using Syrofen.Framework.Adapting;
-using Syrofen.Framework.Applications.IdahoPipe.Adapting;
-using Syrofen.Framework.Applications.IdahoPipe.Domain;
 using Syrofen.Framework.Application;
 using Syrofen.Framework.Manager;
 using Syrofen.Support.Support;
 using Syrofen.Support.Units;
 
 using Domain = Syrofen.Water.PipeBreak.Calculations.Domain;
-using DomainCollections = Syrofen.Water.PipeBreak.Domain.Collections;
 using ModelingObjects = Syrofen.Domain.ModelingObjects;
 #endregion Using Directives
 

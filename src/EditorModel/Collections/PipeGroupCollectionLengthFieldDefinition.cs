@@ -5,7 +5,6 @@ using Syrofen.Framework.Adapting;
 using Syrofen.Support.Support;
 using Syrofen.Support.Units;
 
-using DomainCollections = Syrofen.Water.PipeBreak.Domain.Collections;
 #endregion Using Directives
 
 namespace Syrofen.Water.PipeBreak.EditorModel.Collections

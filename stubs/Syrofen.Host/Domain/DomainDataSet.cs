@@ -38,7 +38,7 @@ namespace Syrofen.Domain
     /// <summary>
     /// The elements of one type: their ids, fields and selection.
     /// </summary>
-    public class ElementManager : IDomainElementManager
+    public class ElementManager : IDomainElementManager, ISupportElementManager, ISelectionSetManager, IAlternativeManager
     {
         protected readonly DomainDataSet m_domainDataSet;
         private readonly ModelingElementType m_elementType;
@@ -49,7 +49,7 @@ namespace Syrofen.Domain
             m_elementType = aElementType;
         }
 
-        public DomainDataSet DomainDataSet
+        public IDomainDataSet DomainDataSet
         {
             get { return m_domainDataSet; }
         }
@@ -87,6 +87,87 @@ namespace Syrofen.Domain
         public IField ResultField(string name, string resultRecordTypeName)
         {
             return m_domainDataSet.Field(name);
+        }
+
+        public IField SupportElementField(string name)
+        {
+            return m_domainDataSet.Field(name);
+        }
+
+        public IField SelectionSetField(string name)
+        {
+            return m_domainDataSet.Field(name);
+        }
+
+        public IField SystemRecordField(string name)
+        {
+            return m_domainDataSet.Field(name);
+        }
+
+        public IAlternative Element(int id)
+        {
+            return new Alternative(m_domainDataSet, id);
+        }
+
+        /// <summary>
+        /// A new element of this type with the label given.
+        /// </summary>
+        public int Add(string aLabel)
+        {
+            return m_domainDataSet.AddElement(m_elementType, 0, aLabel);
+        }
+
+        public void Delete(int aId)
+        {
+            m_domainDataSet.RemoveElement(aId);
+        }
+    }
+
+    public class Alternative : IAlternative
+    {
+        private readonly DomainDataSet m_domainDataSet;
+
+        public Alternative(DomainDataSet aDomainDataSet, int aId)
+        {
+            m_domainDataSet = aDomainDataSet;
+            Id = aId;
+        }
+
+        public int Id { get; private set; }
+
+        public IField SystemRecordField(string name)
+        {
+            return m_domainDataSet.Field(name);
+        }
+    }
+
+    /// <summary>
+    /// The types of the data set: alternative types by name, field types by name.
+    /// </summary>
+    public class DomainDataSetType
+    {
+        private readonly DomainDataSet m_domainDataSet;
+
+        public DomainDataSetType(DomainDataSet aDomainDataSet)
+        {
+            m_domainDataSet = aDomainDataSet;
+        }
+
+        public DomainDataSetType AlternativeType(string aAlternativeTypeName)
+        {
+            return new DomainDataSetType(m_domainDataSet) { Id = m_domainDataSet.AlternativeTypeID(aAlternativeTypeName) };
+        }
+
+        public DomainDataSetType ModelingElementType(ModelingElementType aModelingElementType)
+        {
+            return this;
+        }
+
+        public int Id { get; private set; }
+
+        public FieldType FieldType(string aName)
+        {
+            return m_domainDataSet.FieldTypeNamed(aName);
         }
     }
 
@@ -136,6 +217,21 @@ namespace Syrofen.Domain
         {
             return m_domainDataSet.Field(name);
         }
+
+        public IField AlternativeField(string name, int alternativeTypeID, int domainElementTypeID, int alternativeID)
+        {
+            return m_domainDataSet.Field(name, () => alternativeID);
+        }
+
+        public IField SupportElementField(string name)
+        {
+            return m_domainDataSet.Field(name);
+        }
+
+        public IField SupportElementField(string name, string supportElementTypeName)
+        {
+            return m_domainDataSet.Field(name);
+        }
     }
 
     /// <summary>
@@ -143,12 +239,11 @@ namespace Syrofen.Domain
     /// the module, scenarios with their alternatives, and selection sets. Reads and writes the
     /// model file.
     /// </summary>
-    public partial class DomainDataSet : IDomainDataSet
+    public partial class DomainDataSet : IDomainDataSet, IDomainDataSetSearch
     {
         private readonly SortedDictionary<int, ModelingElementType> m_elementTypes = new SortedDictionary<int, ModelingElementType>();
         private readonly Dictionary<int, string> m_alternativeTypes = new Dictionary<int, string>();
         private readonly Dictionary<int, Scenario> m_scenarios = new Dictionary<int, Scenario>();
-        private readonly Dictionary<int, HmIDCollection> m_selectionSets = new Dictionary<int, HmIDCollection>();
         private readonly List<FieldType> m_fieldTypes = new List<FieldType>();
         private readonly Dictionary<int, ElementManager> m_managers = new Dictionary<int, ElementManager>();
         private readonly FieldManager m_fieldManager;
@@ -201,6 +296,51 @@ namespace Syrofen.Domain
             return Exists(id) ? (int)m_elementTypes[id] : 0;
         }
 
+        public ISupportElementManager SupportElementManager(int supportElementTypeID)
+        {
+            return Manager((ModelingElementType)supportElementTypeID);
+        }
+
+        public ISupportElementManager SupportElementManager(string supportElementTypeName)
+        {
+            return Manager((ModelingElementType)Enum.Parse(typeof(ModelingElementType), supportElementTypeName));
+        }
+
+        public ISelectionSetManager SelectionSetManager
+        {
+            get { return Manager(Domain.ModelingElementType.SelectionSet); }
+        }
+
+        /// <summary>
+        /// The alternatives of every type: the fields say which type they belong to.
+        /// </summary>
+        public IAlternativeManager AlternativeManager(string alternativeTypeName)
+        {
+            return Manager(Domain.ModelingElementType.Alternative);
+        }
+
+        public DomainDataSetType DomainDataSetType()
+        {
+            return new DomainDataSetType(this);
+        }
+
+        /// <summary>
+        /// Throws for an id that is not in the data set.
+        /// </summary>
+        public string GetLabelForDomainElementID(int id)
+        {
+            if (!Exists(id))
+            {
+                throw new ArgumentException("No element " + id);
+            }
+            return (string)FieldTypeNamed("Label").GetValue(0, id);
+        }
+
+        public int AlternativeTypeID(string aAlternativeTypeName)
+        {
+            return new List<string>(new SortedSet<string>(m_alternativeTypes.Values)).IndexOf(aAlternativeTypeName) + 1;
+        }
+
         #endregion
 
         #region Elements
@@ -243,9 +383,28 @@ namespace Syrofen.Domain
             }
             else if (aElementType == Domain.ModelingElementType.SelectionSet)
             {
-                m_selectionSets[id] = new HmIDCollection();
+                FieldTypeNamed("SelectionSetElementIDs").SetValue(0, id, new HmIDCollection());
             }
             FieldTypeNamed("Label").SetValue(0, id, aLabel);
+            return id;
+        }
+
+        /// <summary>
+        /// A new element of the source's type with the label given and a copy of the source's
+        /// values that are not per alternative or scenario.
+        /// </summary>
+        public int CopyElement(int aSourceID, string aLabel)
+        {
+            int id = AddElement(ModelingElementType(aSourceID), 0, aLabel);
+            foreach (FieldType fieldType in m_fieldTypes)
+            {
+                object value;
+                if (fieldType.Name != "Label" && fieldType.Kind != FieldKind.Alternative && fieldType.Kind != FieldKind.Result && fieldType.TryGetValue(0, aSourceID, out value))
+                {
+                    Collections.CollectionRows rows = value as Collections.CollectionRows;
+                    fieldType.SetValue(0, id, rows != null ? rows.Copy() : value is HmIDCollection ? new HmIDCollection((HmIDCollection)value) : value);
+                }
+            }
             return id;
         }
 
@@ -263,7 +422,6 @@ namespace Syrofen.Domain
         {
             m_elementTypes.Remove(aId);
             m_scenarios.Remove(aId);
-            m_selectionSets.Remove(aId);
             m_alternativeTypes.Remove(aId);
             foreach (FieldType fieldType in m_fieldTypes)
             {
@@ -297,8 +455,7 @@ namespace Syrofen.Domain
 
         public HmIDCollection SelectionSetElementIDs(int aSelectionSetID)
         {
-            HmIDCollection ids;
-            return m_selectionSets.TryGetValue(aSelectionSetID, out ids) ? ids : new HmIDCollection();
+            return FieldTypeNamed("SelectionSetElementIDs").GetValue(0, aSelectionSetID) as HmIDCollection ?? new HmIDCollection();
         }
 
         #endregion

@@ -125,11 +125,11 @@ namespace Syrofen.Domain
     /// A field of the data set: reads and writes its field type in the context that the
     /// resolver gives (an alternative or a scenario), or in a fixed one.
     /// </summary>
-    public class DataSetField : IEditField, IUnitizedField, IResultNonTimeVariantField
+    public class DataSetField : IEditField, IUnitizedField, IResultNonTimeVariantField, IDomainField, IAlternativeField
     {
         private readonly DomainDataSet m_domainDataSet;
         private readonly FieldType m_fieldType;
-        private readonly Func<int> m_context;
+        private Func<int> m_context;
         private UnitConversionManager.UnitIndex m_workingUnitIndex = UnitConversionManager.UnitIndex.fldUnitless;
 
         public DataSetField(DomainDataSet aDomainDataSet, FieldType aFieldType, Func<int> aContext)
@@ -144,9 +144,23 @@ namespace Syrofen.Domain
             get { return m_fieldType; }
         }
 
+        public DomainDataSet DomainDataSet
+        {
+            get { return m_domainDataSet; }
+        }
+
         public int Id
         {
             get { return m_domainDataSet.FieldID(m_fieldType); }
+        }
+
+        /// <summary>
+        /// The alternative (or scenario) read and written; setting it fixes the context.
+        /// </summary>
+        public int ActiveAlternativeID
+        {
+            get { return m_context(); }
+            set { m_context = () => value; }
         }
 
         public string Name

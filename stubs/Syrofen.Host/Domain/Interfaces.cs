@@ -32,19 +32,6 @@ namespace Syrofen.Domain
         GreaterThan
     }
 
-    public interface IField
-    {
-        int Id { get; }
-        string Name { get; }
-        string Label { get; set; }
-        string Notes { get; set; }
-        string Category { get; set; }
-        FieldDataType FieldDataType { get; }
-        object GetValue(int id);
-        IDictionary GetValues(HmIDCollection ids);
-        IDictionary GetValues();
-    }
-
     public interface IEditField : IField
     {
         object DefaultValue { get; }
@@ -69,8 +56,19 @@ namespace Syrofen.Domain
         object SelectElementIDs(SortContextCollection sortContexts, FilterContextCollection filterContexts);
     }
 
+    public interface IDomainField : IField
+    {
+        FieldType FieldType { get; }
+    }
+
+    public interface IAlternativeField : IField
+    {
+        int ActiveAlternativeID { get; set; }
+    }
+
     public interface IModelingElementManager : ISelectableManager
     {
+        IDomainDataSet DomainDataSet { get; }
         int Count { get; }
         HmIDCollection ElementIDs();
         IField ModelingElementField(string name);
@@ -80,6 +78,33 @@ namespace Syrofen.Domain
     {
         IField DomainElementField(string name, string alternativeTypeName);
         IField ResultField(string name, string resultRecordTypeName);
+    }
+
+    public interface ISupportElementManager : IModelingElementManager
+    {
+        IField SupportElementField(string name);
+    }
+
+    public interface ISelectionSetManager : IModelingElementManager
+    {
+        IField SelectionSetField(string name);
+    }
+
+    public interface IAlternative
+    {
+        int Id { get; }
+        IField SystemRecordField(string name);
+    }
+
+    public interface IAlternativeManager : IModelingElementManager
+    {
+        IField SystemRecordField(string name);
+        IAlternative Element(int id);
+    }
+
+    public interface IDomainDataSetSearch
+    {
+        string GetLabelForDomainElementID(int id);
     }
 
     public interface IScenario
@@ -100,6 +125,9 @@ namespace Syrofen.Domain
         IField DomainElementField(string name, string alternativeTypeName, string domainElementTypeName);
         IField AlternativeField(string name, string alternativeTypeName, string domainElementTypeName, int alternativeID);
         IField ResultField(string name, string numericalEngineName, string resultRecordTypeName);
+        IField AlternativeField(string name, int alternativeTypeID, int domainElementTypeID, int alternativeID);
+        IField SupportElementField(string name);
+        IField SupportElementField(string name, string supportElementTypeName);
     }
 
     public interface IDomainDataSet
@@ -110,5 +138,10 @@ namespace Syrofen.Domain
         bool Exists(int id);
         ModelingElementType ModelingElementType(int id);
         int DomainElementTypeID(int id);
+        ISupportElementManager SupportElementManager(int supportElementTypeID);
+        ISupportElementManager SupportElementManager(string supportElementTypeName);
+        ISelectionSetManager SelectionSetManager { get; }
+        IAlternativeManager AlternativeManager(string alternativeTypeName);
+        DomainDataSetType DomainDataSetType();
     }
 }

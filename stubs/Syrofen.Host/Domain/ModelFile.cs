@@ -2,17 +2,11 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
+using Syrofen.Domain.Collections;
 using Syrofen.Support.Support;
 
 namespace Syrofen.Domain
 {
-    /// <summary>
-    /// The rows of a collection field of one element, each row its item fields' values by name.
-    /// </summary>
-    public class CollectionRows : List<Dictionary<string, object>>
-    {
-    }
-
     /// <summary>
     /// The model file: alternatives (type, label, system-record values), scenarios (label, the id
     /// of each of their alternatives), then pipes (label, unified length, per-alternative
@@ -123,10 +117,6 @@ namespace Syrofen.Domain
                 {
                     element.SetAttribute("length", FieldType.ToText(length.GetValue(scenarios[0], id)));
                 }
-                if (type == ModelingElementType.SelectionSet)
-                {
-                    element.SetAttribute("members", string.Join(" ", m_domainDataSet.SelectionSetElementIDs(id)));
-                }
                 if (type == ModelingElementType.Scenario)
                 {
                     foreach (KeyValuePair<string, int> alternative in m_domainDataSet.ScenarioOf(id).AlternativeIDs())
@@ -155,6 +145,10 @@ namespace Syrofen.Domain
                     if (fieldType.Name == "Label")
                     {
                         element.SetAttribute("label", (string)stored.Value);
+                    }
+                    else if (fieldType.Name == "SelectionSetElementIDs")
+                    {
+                        element.SetAttribute("members", string.Join(" ", (HmIDCollection)stored.Value));
                     }
                     else if (stored.Value is CollectionRows)
                     {

@@ -5,10 +5,31 @@ using System.Collections.Generic;
 
 namespace Syrofen.Support.Support
 {
+    public interface IField
+    {
+        int Id { get; }
+        string Name { get; }
+        string Label { get; set; }
+        string Notes { get; set; }
+        string Category { get; set; }
+        FieldDataType FieldDataType { get; }
+        object GetValue(int id);
+        IDictionary GetValues(HmIDCollection ids);
+        IDictionary GetValues();
+    }
+
+    /// <summary>
+    /// Ids whose reading may be put off until they are used.
+    /// </summary>
+    public interface IHmIDDelayedCollection
+    {
+        int Count { get; }
+    }
+
     /// <summary>
     /// A list of element ids.
     /// </summary>
-    public class HmIDCollection : List<int>, IDisposable
+    public class HmIDCollection : List<int>, IDisposable, IHmIDDelayedCollection
     {
         public HmIDCollection()
         {
@@ -81,6 +102,18 @@ namespace Syrofen.Support.Support
 
         public ICollection Keys { get { return m_keys.ToArray(); } }
         public ICollection Values { get { return m_keys.ConvertAll(k => m_values[k]).ToArray(); } }
+        public bool ContainsValue(object aValue)
+        {
+            foreach (object value in m_values.Values)
+            {
+                if (Equals(value, aValue))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public bool IsReadOnly { get { return false; } }
         public bool IsFixedSize { get { return false; } }
         public int Count { get { return m_keys.Count; } }
@@ -165,7 +198,38 @@ namespace Syrofen.Support.Support
         Enumerated,
         Reference,
         Collection,
-        GenericFieldDataTypeCollection
+        GenericFieldDataTypeCollection,
+        ElementID,
+        StringNoEmptyString,
+        DomainElementReference
+    }
+
+    /// <summary>
+    /// Two values, named First/Second or Key/Value; equal when both are equal.
+    /// </summary>
+    public class Pair
+    {
+        public Pair(object aFirst, object aSecond)
+        {
+            First = aFirst;
+            Second = aSecond;
+        }
+
+        public object First { get; set; }
+        public object Second { get; set; }
+        public object Key { get { return First; } }
+        public object Value { get { return Second; } }
+
+        public override bool Equals(object obj)
+        {
+            Pair other = obj as Pair;
+            return other != null && Equals(First, other.First) && Equals(Second, other.Second);
+        }
+
+        public override int GetHashCode()
+        {
+            return (First == null ? 0 : First.GetHashCode()) ^ (Second == null ? 0 : Second.GetHashCode() * 31);
+        }
     }
 
     /// <summary>

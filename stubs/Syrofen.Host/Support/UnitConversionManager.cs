@@ -7,6 +7,7 @@ namespace Syrofen.Support.Units
         {
             fldUnitless,
             FEET,
+            FEET_ID = FEET,
             METERS
         }
     }
