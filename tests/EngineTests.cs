@@ -80,9 +80,10 @@ namespace Syrofen.Water.PipeBreak.Tests
             Assert.Equal("Analysis Analysis 1 has no representative scenario.", Assert.Single(fatal.UserNotifications).Message);
 
             SetSupportValue("PipeBreakAnalysis_RepresentativeScenarioID", TestModel.Analysis, TestModel.BaseScenario);
-            foreach (var row in (CollectionRows)m_model.DataSet.Field("PipeGroupCollection").GetValue(TestModel.Analysis))
+            ICollectionFieldListManager rows = (ICollectionFieldListManager)m_model.DataSet.Field("PipeGroupCollection").GetValue(TestModel.Analysis);
+            for (int row = 0; row < rows.Count; row++)
             {
-                row["PipeGroupCollection_IsActive"] = false;
+                ((IEditField)rows.Field("PipeGroupCollection_IsActive")).SetValue(row, false);
             }
             fatal = Assert.Throws<EngineFatalErrorException>(() => m_engine.Run(new ModelingElementCollection { analysis }));
             Assert.Equal(UserNotificationLevel.Error, Assert.Single(fatal.UserNotifications).Level);

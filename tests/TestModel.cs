@@ -1,6 +1,7 @@
 using System.IO;
 using System.Resources;
 using Syrofen.Domain;
+using Syrofen.Framework.Application;
 using Syrofen.Framework.Support;
 using Syrofen.Support.Support;
 using Syrofen.Water.PipeBreak.Domain;
@@ -23,11 +24,18 @@ namespace Syrofen.Water.PipeBreak.Tests
             {
                 DataSet = DomainDataSet.Open(Path.Combine(Path.GetDirectoryName(typeof(TestModel).Assembly.Location), "PipeBreakSample.xml"), schema);
             }
-            UndoManager = new UndoManager();
+            ApplicationModel = new HostApplicationModel();
+            Project = new DomainProject(ApplicationModel, DataSet, "PipeBreakSample");
         }
 
         public DomainDataSet DataSet { get; private set; }
-        public UndoManager UndoManager { get; private set; }
+        public HostApplicationModel ApplicationModel { get; private set; }
+        public DomainProject Project { get; private set; }
+
+        public UndoManager UndoManager
+        {
+            get { return Project.UndoManager; }
+        }
 
         public object PipeValue(string aFieldName, int aPipeID, int aAlternativeID)
         {

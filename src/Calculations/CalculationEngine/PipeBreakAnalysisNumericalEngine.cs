@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Syrofen.Calculations.Support;
 using Syrofen.Domain;
+using Syrofen.Domain.Collections;
 using Syrofen.Support.Support;
 using Syrofen.Water.PipeBreak.Calculations.Domain;
 using Syrofen.Water.PipeBreak.Domain;
@@ -20,12 +21,12 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 	{
 		public const string EngineName = "PipeBreakNumericalEngine";
 
-		private readonly DomainDataSet m_domainDataSet;
+		private readonly IDomainDataSet m_domainDataSet;
 		private readonly PipeBreakAnalysisResultDataConnection m_resultDataConnection;
 		private ProgressIndicatorDelegate m_progressIndicatorDelegate;
 		private bool m_reportProgress;
 
-		public PipeBreakAnalysisNumericalEngine(DomainDataSet domainDataSet)
+		public PipeBreakAnalysisNumericalEngine(IDomainDataSet domainDataSet)
 		{
 			m_domainDataSet = domainDataSet;
 			m_resultDataConnection = new PipeBreakAnalysisResultDataConnection(domainDataSet);
@@ -141,15 +142,13 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 		private List<int> ActiveGroupIDs(int analysisID)
 		{
 			List<int> groupIDs = new List<int>();
-			CollectionRows rows = SupportValue("PipeGroupCollection", analysisID) as CollectionRows;
-			if (rows == null)
+			ICollectionFieldListManager rows = (ICollectionFieldListManager)SupportValue("PipeGroupCollection", analysisID);
+			IField isActiveField = rows.Field("PipeGroupCollection_IsActive");
+			IField groupIDField = rows.Field("PipeGroupCollection_PipeBreakGroupID");
+			for (int row = 0; row < rows.Count; row++)
 			{
-				return groupIDs;
-			}
-			foreach (Dictionary<string, object> row in rows)
-			{
-				bool isActive = Convert.ToBoolean(RowValue(row, "PipeGroupCollection_IsActive"), CultureInfo.InvariantCulture);
-				int groupID = Convert.ToInt32(RowValue(row, "PipeGroupCollection_PipeBreakGroupID"), CultureInfo.InvariantCulture);
+				bool isActive = Convert.ToBoolean(isActiveField.GetValue(row), CultureInfo.InvariantCulture);
+				int groupID = Convert.ToInt32(groupIDField.GetValue(row), CultureInfo.InvariantCulture);
 				if (isActive && m_domainDataSet.DomainElementTypeID(groupID) == (int)SupportElementType.IdahoPipeGroup && !groupIDs.Contains(groupID))
 				{
 					groupIDs.Add(groupID);
@@ -289,16 +288,7 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 
 		private object SupportValue(string fieldName, int id)
 		{
-			return m_domainDataSet.Field(fieldName).GetValue(id);
-		}
-
-		/// <summary>
-		/// A collection row's value, or the item field's default when the row has none.
-		/// </summary>
-		private object RowValue(Dictionary<string, object> row, string fieldName)
-		{
-			object value;
-			return row.TryGetValue(fieldName, out value) ? value : m_domainDataSet.FieldTypeNamed(fieldName).DefaultValue;
+			return m_domainDataSet.FieldManager.SupportElementField(fieldName).GetValue(id);
 		}
 
 		private IField AlternativeField(string fieldName, string alternativeTypeName, int alternativeID)
@@ -308,7 +298,7 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 
 		private string Label(int id)
 		{
-			return (string)m_domainDataSet.Field("Label").GetValue(id);
+			return (string)m_domainDataSet.FieldManager.ModelingElementField("Label", ModelingElementType.ModelingElement, 0).GetValue(id);
 		}
 
 		private static UserNotification Error(int elementID, string key, params object[] args)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Syrofen.Calculations.Support;
 using Syrofen.Domain;
 using Syrofen.Water.PipeBreak.Calculations.Domain;
 
@@ -10,18 +11,17 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 	/// element). Opening a scenario's results clears the values an earlier run left there, so
 	/// pipes and groups that get no result read NaN.
 	/// </summary>
-	public class PipeBreakAnalysisResultDataConnection : IPipeBreakAnalysisResultDataConnection
+	public class PipeBreakAnalysisResultDataConnection : ResultDataConnectionBase, IPipeBreakAnalysisResultDataConnection
 	{
 		public const string GroupTotalPipeLength = "PipeBreakGroupResults_TotalPipeLength";
 		public const string GroupTotalNumberOfBreaks = "PipeBreakGroupResults_TotalNumberOfBreaks";
 		public const string GroupBreakRate = "PipeBreakGroupResults_GroupBreakRate";
 
-		private readonly DomainDataSet m_domainDataSet;
 		private readonly List<int> m_openScenarioIDs = new List<int>();
 
-		public PipeBreakAnalysisResultDataConnection(DomainDataSet domainDataSet)
+		public PipeBreakAnalysisResultDataConnection(IDomainDataSet domainDataSet)
+			: base(domainDataSet)
 		{
-			m_domainDataSet = domainDataSet;
 		}
 
 		#region IPipeBreakAnalysisResultDataConnection
@@ -42,19 +42,7 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 		{
 			foreach (string name in ResultFieldNames())
 			{
-				FieldType fieldType = m_domainDataSet.FieldTypeNamed(name);
-				List<int> ids = new List<int>();
-				foreach (KeyValuePair<long, object> stored in fieldType.StoredValues())
-				{
-					if (FieldType.ContextOf(stored.Key) == scenarioID)
-					{
-						ids.Add(FieldType.IdOf(stored.Key));
-					}
-				}
-				foreach (int id in ids)
-				{
-					fieldType.ClearValue(scenarioID, id);
-				}
+				ClearResults(name, scenarioID);
 			}
 			if (!m_openScenarioIDs.Contains(scenarioID))
 			{
@@ -71,7 +59,7 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 			{
 				throw new InvalidOperationException("The results of scenario " + scenarioID + " are not open.");
 			}
-			m_domainDataSet.FieldTypeNamed(fieldName).SetValue(scenarioID, elementID, value);
+			WriteResult(fieldName, scenarioID, elementID, value);
 		}
 
 		#endregion

@@ -21,14 +21,6 @@ namespace Syrofen.Domain.Collections
         }
     }
 
-    public interface ICollectionFieldListManager
-    {
-        int Count { get; }
-        IField Field(string aName);
-        int Add();
-        void Delete(int aIndex);
-    }
-
     /// <summary>
     /// The rows of one element's collection field; its item fields take the row index as id.
     /// </summary>
@@ -47,7 +39,7 @@ namespace Syrofen.Domain.Collections
         {
             get
             {
-                CollectionRows rows = m_collectionField.GetValue(m_elementID) as CollectionRows;
+                CollectionRows rows = m_collectionField.FieldType.GetValue(0, m_elementID) as CollectionRows;
                 if (rows == null)
                 {
                     rows = new CollectionRows();

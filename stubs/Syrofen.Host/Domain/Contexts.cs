@@ -55,6 +55,13 @@ namespace Syrofen.Domain
 
     public class FilterContextCollection : List<FilterContext>
     {
+        /// <summary>
+        /// The ids the filter runs over; null for every element.
+        /// </summary>
+        public HmIDCollection IdsToFilter { get; set; }
+        public System.Collections.IDictionary AdditionalFilterStringToFieldsMap { get; set; }
+        public string AdditionalFilterSQL { get; set; }
+
         public FilterContextCollection()
         {
         }
@@ -77,12 +84,19 @@ namespace Syrofen.Domain
             Descending = aDescending;
         }
 
+        public SortContext(IField aField, Syrofen.Framework.Adapting.SortOrder aSortOrder, int aAlternativeID, string[] aEnumNames, int[] aEnumValues)
+            : this(aField, aSortOrder == Syrofen.Framework.Adapting.SortOrder.Descending)
+        {
+        }
+
         public IField Field { get; private set; }
         public bool Descending { get; private set; }
     }
 
     public class SortContextCollection : List<SortContext>
     {
+        public bool UseSmartLabels { get; set; }
+
         public SortContextCollection()
         {
         }
@@ -112,7 +126,8 @@ namespace Syrofen.Domain
                 {
                     foreach (SortContext sortContext in aSortContexts)
                     {
-                        int comparison = FilterContext.Compare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b));
+                        int comparison = aSortContexts.UseSmartLabels ? SmartCompare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b))
+                            : FilterContext.Compare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b));
                         if (comparison != 0)
                         {
                             return sortContext.Descending ? -comparison : comparison;
@@ -122,6 +137,38 @@ namespace Syrofen.Domain
                 });
             }
             return new HmIDCollection(ids);
+        }
+
+        /// <summary>
+        /// Labels compared with their runs of digits as numbers, so "P-2" comes before "P-10".
+        /// </summary>
+        private static int SmartCompare(object aLeft, object aRight)
+        {
+            string left = System.Text.RegularExpressions.Regex.Replace(Convert.ToString(aLeft), @"\d+", m => m.Value.PadLeft(10, '0'));
+            string right = System.Text.RegularExpressions.Regex.Replace(Convert.ToString(aRight), @"\d+", m => m.Value.PadLeft(10, '0'));
+            return string.Compare(left, right, StringComparison.CurrentCultureIgnoreCase);
+        }
+    }
+
+    public interface IEnumeratedMember
+    {
+        string Label { get; }
+        int EnumerationValue { get; }
+    }
+
+    public interface IEnumeratedField : IField
+    {
+        IEnumeratedMember[] GetEnumeratedMembers();
+    }
+
+    /// <summary>
+    /// Sorts and filters the ids that the filter contexts name.
+    /// </summary>
+    public class FilterSortLibrary
+    {
+        public IHmIDDelayedCollection SelectElementIDsWithDataView(FilterContextCollection aFilterContexts, SortContextCollection aSortContexts)
+        {
+            return SortContextCollection.Apply(aFilterContexts.IdsToFilter ?? new HmIDCollection(), aSortContexts, aFilterContexts);
         }
     }
 }

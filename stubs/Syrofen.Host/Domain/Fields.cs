@@ -218,6 +218,10 @@ namespace Syrofen.Domain
             {
                 return id;
             }
+            if (m_fieldType.DataType == FieldDataType.Collection && m_fieldType.Kind == FieldKind.SupportElement)
+            {
+                return new Collections.CollectionFieldListManager(this, id);
+            }
             return m_fieldType.GetValue(context, id);
         }
 

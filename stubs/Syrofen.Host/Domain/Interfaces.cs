@@ -56,6 +56,14 @@ namespace Syrofen.Domain
         object SelectElementIDs(SortContextCollection sortContexts, FilterContextCollection filterContexts);
     }
 
+    public interface ICollectionFieldListManager
+    {
+        int Count { get; }
+        IField Field(string aName);
+        int Add();
+        void Delete(int aIndex);
+    }
+
     public interface IDomainField : IField
     {
         FieldType FieldType { get; }
@@ -143,5 +151,6 @@ namespace Syrofen.Domain
         ISelectionSetManager SelectionSetManager { get; }
         IAlternativeManager AlternativeManager(string alternativeTypeName);
         DomainDataSetType DomainDataSetType();
+        object NumericalEngine(string name);
     }
 }

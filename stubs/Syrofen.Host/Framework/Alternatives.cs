@@ -158,7 +158,7 @@ namespace Syrofen.Framework.Adapting
 
         public string Label
         {
-            get { return TextManager.Current["PipeBreakAlternativeLabel"]; }
+            get { return TextManager.Current[m_tableEditorModel.Name]; }
         }
 
         public override IList ColumnDefinitions

@@ -396,6 +396,11 @@ namespace Syrofen.Framework.Adapting
             : base(aName, aElementTypeID, aManager, anpm, aChannel, aUndoManager, aProject)
         {
         }
+
+        /// <summary>
+        /// The rows selected in the table.
+        /// </summary>
+        public HmIDCollection SelectedIds { get; set; }
     }
 
     /// <summary>

@@ -317,7 +317,7 @@ namespace Syrofen.Framework.Adapting
 
         protected virtual object CollectionFor(int aElementID)
         {
-            return new CollectionFieldListManager((DataSetField)Field, aElementID);
+            return Field.GetValue(aElementID);
         }
     }
 
@@ -329,11 +329,6 @@ namespace Syrofen.Framework.Adapting
         protected HmIDCollectionDomainFieldDefinition(string acollectionEditorModelName, Type acollectionEditorType, IElementEditorModel aeditormodel, NumericPresentationManager anpm, IField acollectionField, string aname)
             : base(acollectionEditorModelName, acollectionEditorType, aeditormodel, anpm, acollectionField, aname, null)
         {
-        }
-
-        protected override object CollectionFor(int aElementID)
-        {
-            return Field.GetValue(aElementID);
         }
 
         /// <summary>

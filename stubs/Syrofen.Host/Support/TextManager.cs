@@ -14,9 +14,22 @@ namespace Syrofen.Support.Support
         private static readonly TextManager s_current = new TextManager();
         private readonly List<ResourceManager> m_resourceManagers = new List<ResourceManager>();
 
+        private TextManager()
+        {
+            m_resourceManagers.Add(new ResourceManager("Syrofen.HostStrings", typeof(TextManager).Assembly));
+        }
+
         public static TextManager Current
         {
             get { return s_current; }
+        }
+
+        /// <summary>
+        /// The text in the host's English; the strings are English already.
+        /// </summary>
+        public static string Anglicize(string aText)
+        {
+            return aText;
         }
 
         public void AddResourceManager(ResourceManager aResourceManager)
