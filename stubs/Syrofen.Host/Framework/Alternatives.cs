@@ -146,6 +146,11 @@ namespace Syrofen.Framework.Adapting
             m_tableEditorModel = tableEditorModel;
             Alternative = alternative;
             Manager = manager;
+            IAlternativeTableEditorModel alternativeTable = tableEditorModel as IAlternativeTableEditorModel;
+            if (alternativeTable != null)
+            {
+                alternativeTable.SetActiveAlternativeID(((DomainDataSet)manager.DomainDataSet).AlternativeTypeName(alternative.Id), alternative.Id);
+            }
         }
 
         public IAlternative Alternative { get; private set; }
