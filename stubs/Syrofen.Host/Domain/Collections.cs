@@ -70,6 +70,11 @@ namespace Syrofen.Domain.Collections
             Rows.RemoveAt(aIndex);
         }
 
+        public void Clear()
+        {
+            Rows.Clear();
+        }
+
         private class CollectionItemField : IEditField
         {
             private readonly CollectionFieldListManager m_manager;

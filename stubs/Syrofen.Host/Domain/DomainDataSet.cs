@@ -104,9 +104,14 @@ namespace Syrofen.Domain
             return m_domainDataSet.Field(name);
         }
 
-        public IAlternative Element(int id)
+        IAlternative IAlternativeManager.Element(int id)
         {
             return new Alternative(m_domainDataSet, id);
+        }
+
+        IModelingElement ISupportElementManager.Element(int id)
+        {
+            return new ModelingElement(id);
         }
 
         /// <summary>
@@ -135,6 +140,11 @@ namespace Syrofen.Domain
 
         public int Id { get; private set; }
 
+        public string Label
+        {
+            get { return (string)m_domainDataSet.FieldTypeNamed("Label").GetValue(0, Id); }
+        }
+
         public IField SystemRecordField(string name)
         {
             return m_domainDataSet.Field(name);
@@ -144,7 +154,7 @@ namespace Syrofen.Domain
     /// <summary>
     /// The types of the data set: alternative types by name, field types by name.
     /// </summary>
-    public class DomainDataSetType
+    public class DomainDataSetType : IDomainElementType
     {
         private readonly DomainDataSet m_domainDataSet;
 
@@ -161,6 +171,11 @@ namespace Syrofen.Domain
         public DomainDataSetType ModelingElementType(ModelingElementType aModelingElementType)
         {
             return this;
+        }
+
+        public IDomainElementType DomainElementType(int aDomainElementTypeID)
+        {
+            return new DomainDataSetType(m_domainDataSet) { Id = aDomainElementTypeID };
         }
 
         public int Id { get; private set; }

@@ -7,6 +7,22 @@ namespace Syrofen.Domain
 {
     public delegate int ElementIdDelegate();
 
+    /// <summary>
+    /// The domain element types that the host names.
+    /// </summary>
+    public static class DomainElementType
+    {
+        public const int PipeBreakAlternative = (int)ModelingElementType.IdahoPipe;
+    }
+
+    /// <summary>
+    /// The alternative types that the host names.
+    /// </summary>
+    public static class AlternativeManagerType
+    {
+        public const string PipeBreak = "PipeBreak";
+    }
+
     public enum ModelingElementType
     {
         ModelingElement = 0,
@@ -62,6 +78,7 @@ namespace Syrofen.Domain
         IField Field(string aName);
         int Add();
         void Delete(int aIndex);
+        void Clear();
     }
 
     public interface IDomainField : IField
@@ -91,6 +108,7 @@ namespace Syrofen.Domain
     public interface ISupportElementManager : IModelingElementManager
     {
         IField SupportElementField(string name);
+        IModelingElement Element(int id);
     }
 
     public interface ISelectionSetManager : IModelingElementManager
@@ -101,6 +119,7 @@ namespace Syrofen.Domain
     public interface IAlternative
     {
         int Id { get; }
+        string Label { get; }
         IField SystemRecordField(string name);
     }
 

@@ -1,4 +1,5 @@
 // Stand-in host: editor models over an alternative, commands, and the parent form's commands.
+using System;
 using System.Collections;
 using Syrofen.Domain;
 using Syrofen.Framework.Adapting;
@@ -40,7 +41,7 @@ namespace Syrofen.Framework.Support
     }
 }
 
-namespace Syrofen.Framework.Application.Forms
+namespace Syrofen.Framework.Application
 {
     public enum CommandType
     {
@@ -136,7 +137,7 @@ namespace Syrofen.Framework.Adapting
     /// <summary>
     /// The records of one alternative: the given table editor model's rows and columns.
     /// </summary>
-    public abstract class AlternativeRecordTableEditorModelBase : ElementEditorModelBase
+    public abstract class AlternativeRecordTableEditorModelBase : ElementEditorModelBase, ISelectableTableEditorModel
     {
         private readonly ITableEditorModel m_tableEditorModel;
 
@@ -181,8 +182,79 @@ namespace Syrofen.Framework.Adapting
             return m_tableEditorModel.ElementIdAt(aposition);
         }
 
+        public override IList FieldDefinitions
+        {
+            get { return m_tableEditorModel.FieldDefinitions; }
+        }
+
+        public TableEditorSortContext[] SortContext
+        {
+            get { return ((ISelectableTableEditorModel)m_tableEditorModel).SortContext; }
+            set { ((ISelectableTableEditorModel)m_tableEditorModel).SortContext = value; }
+        }
+
+        public TableEditorFilterContext[] FilterContext
+        {
+            get { return ((ISelectableTableEditorModel)m_tableEditorModel).FilterContext; }
+            set { ((ISelectableTableEditorModel)m_tableEditorModel).FilterContext = value; }
+        }
+
+        public void ApplySortFilter()
+        {
+            ((ISelectableTableEditorModel)m_tableEditorModel).ApplySortFilter();
+        }
+
+        /// <summary>
+        /// Starts at the first row of the table.
+        /// </summary>
+        public void InitializeEditorModel()
+        {
+            Position = Count > 0 ? 0 : -1;
+        }
+
         protected override void InitializeFieldDefinitions()
         {
+        }
+    }
+
+    /// <summary>
+    /// The form model of an alternative's records: the alternative and a new editor model of its
+    /// system record, made by the factory the host gives.
+    /// </summary>
+    public class AlternativeRecordTableFormModelBase
+    {
+        private readonly IDomainProject m_project;
+        private readonly Func<IAlternative, object> m_systemRecordEditorModelFactory;
+
+        public AlternativeRecordTableFormModelBase(IDomainProject aProject, int aAlternativeID, string aAlternativeTypeName, Func<IAlternative, object> aSystemRecordEditorModelFactory)
+        {
+            m_project = aProject;
+            AlternativeID = aAlternativeID;
+            AlternativeTypeName = aAlternativeTypeName;
+            m_systemRecordEditorModelFactory = aSystemRecordEditorModelFactory;
+        }
+
+        public int AlternativeID { get; private set; }
+        public string AlternativeTypeName { get; private set; }
+
+        public string CurrentProjectLabel
+        {
+            get { return m_project.Label; }
+        }
+
+        public string AlternativeLabel
+        {
+            get { return Alternative.Label; }
+        }
+
+        private IAlternative Alternative
+        {
+            get { return m_project.DomainDataSet.AlternativeManager(AlternativeTypeName).Element(AlternativeID); }
+        }
+
+        public object GetNewSystemRecordEditorModel()
+        {
+            return m_systemRecordEditorModelFactory(Alternative);
         }
     }
 }

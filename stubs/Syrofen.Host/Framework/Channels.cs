@@ -45,30 +45,44 @@ namespace Syrofen.Framework.Support
         }
     }
 
-    /// <summary>
-    /// Tells listeners that the data of scenarios changed.
-    /// </summary>
-    public class ScenarioEventChannel
+    public enum ScenarioChangeType
     {
-        public event EventHandler<ScenarioChangedEventArgs> ScenarioChanged;
-
-        public void NotifyScenarioChanged(object aSender, ScenarioChangedEventArgs aArgs)
-        {
-            if (ScenarioChanged != null)
-            {
-                ScenarioChanged(aSender, aArgs);
-            }
-        }
+        ScenarioDataChanged,
+        ActiveScenarioChanged
     }
 
     public class ScenarioChangedEventArgs : EventArgs
     {
-        public ScenarioChangedEventArgs(int aScenarioID)
+        public ScenarioChangedEventArgs(ScenarioChangeType aScenarioChangeType, int aScenarioID)
         {
+            ScenarioChangeType = aScenarioChangeType;
             ScenarioID = aScenarioID;
         }
 
+        public ScenarioChangeType ScenarioChangeType { get; private set; }
         public int ScenarioID { get; private set; }
+    }
+
+    public interface IScenarioEventChannel
+    {
+        event EventHandler<ScenarioChangedEventArgs> ScenarioChanged;
+        void NotifyScenarioChanged(object aSender, ScenarioChangeType aScenarioChangeType, int aScenarioID);
+    }
+
+    /// <summary>
+    /// Tells listeners that the data of scenarios changed.
+    /// </summary>
+    public class ScenarioEventChannel : IScenarioEventChannel
+    {
+        public event EventHandler<ScenarioChangedEventArgs> ScenarioChanged;
+
+        public void NotifyScenarioChanged(object aSender, ScenarioChangeType aScenarioChangeType, int aScenarioID)
+        {
+            if (ScenarioChanged != null)
+            {
+                ScenarioChanged(aSender, new ScenarioChangedEventArgs(aScenarioChangeType, aScenarioID));
+            }
+        }
     }
 
     /// <summary>

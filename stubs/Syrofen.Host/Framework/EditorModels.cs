@@ -70,7 +70,19 @@ namespace Syrofen.Framework.Adapting
         public string SQLString { get; set; }
     }
 
-    public interface IElementEditorModel : IDisposable
+    public interface IEditorModel : IDisposable
+    {
+        string Name { get; }
+    }
+
+    public interface ISelectableTableEditorModel : ITableEditorModel
+    {
+        TableEditorSortContext[] SortContext { get; set; }
+        TableEditorFilterContext[] FilterContext { get; set; }
+        void ApplySortFilter();
+    }
+
+    public interface IElementEditorModel : IEditorModel
     {
         string Name { get; }
         IList FieldDefinitions { get; }
@@ -131,7 +143,7 @@ namespace Syrofen.Framework.Adapting
 
         public NumericPresentationManager NumericPresentationManager { get; private set; }
 
-        public IList FieldDefinitions
+        public virtual IList FieldDefinitions
         {
             get { return m_fieldDefinitions; }
         }
@@ -390,11 +402,35 @@ namespace Syrofen.Framework.Adapting
     /// <summary>
     /// A table of elements that sorts and filters on its columns.
     /// </summary>
-    public abstract class SelectableDomainElementTableEditorModelBase : DomainElementEditorModelBase
+    public abstract class SelectableDomainElementTableEditorModelBase : DomainElementEditorModelBase, ISelectableTableEditorModel
     {
         protected SelectableDomainElementTableEditorModelBase(string aName, int aElementTypeID, IModelingElementManager aManager, NumericPresentationManager anpm, DomainElementEventChannel aChannel, UndoManager aUndoManager, IDomainProject aProject)
             : base(aName, aElementTypeID, aManager, anpm, aChannel, aUndoManager, aProject)
         {
+        }
+
+        public TableEditorSortContext[] SortContext { get; set; }
+        public TableEditorFilterContext[] FilterContext { get; set; }
+
+        /// <summary>
+        /// Orders and narrows the selected rows (every row when none are selected) by the
+        /// contexts' columns.
+        /// </summary>
+        public virtual void ApplySortFilter()
+        {
+            SortContextCollection sortContexts = new SortContextCollection();
+            foreach (TableEditorSortContext context in SortContext ?? new TableEditorSortContext[0])
+            {
+                sortContexts.Add(new SortContext(((IDomainFieldDefinition)context.ColumnDefinition.FieldDefinition).Field, context.SortOrder == SortOrder.Descending));
+            }
+            FilterContextCollection filterContexts = new FilterContextCollection();
+            foreach (TableEditorFilterContext context in FilterContext ?? new TableEditorFilterContext[0])
+            {
+                filterContexts.Add(((IDomainFieldDefinition)context.ColumnDefinition.FieldDefinition).Field, context.ComparisonOperator, context.Value);
+            }
+            ElementIds = SortContextCollection.Apply(SelectedIds ?? Manager.ElementIDs(), sortContexts, filterContexts);
+            OnItemsChanged(new ItemsChangedEventArgs(ItemChangeType.ItemOrderFilterChanges, null));
+            Position = Count > 0 ? 0 : -1;
         }
 
         /// <summary>

@@ -16,37 +16,85 @@ namespace Syrofen.Framework.Application
         public ElementIdentifierFormat ElementIdentifierFormat { get; set; }
     }
 
-    public interface IDomainProject
+    public interface IProject
+    {
+        string Label { get; }
+        bool IsOpen { get; }
+        UndoManager UndoManager { get; }
+    }
+
+    public interface IDomainProject : IProject
     {
         IDomainDataSet DomainDataSet { get; }
-        UndoManager UndoManager { get; }
-        bool IsOpen { get; }
-        string Label { get; }
         ProjectOptions Options { get; }
         NumericPresentationManager NumericPresentationManager { get; }
         IProjectManager ProjectManager { get; }
+        UserNotificationManager UserNotificationManager { get; }
         void MakeDirty();
     }
 
-    public interface IProjectManager
+    public interface IProjectEventChannel
+    {
+    }
+
+    public interface IProjectManager : IProjectEventChannel
     {
         IApplicationModel ApplicationModel { get; }
         IDomainProject CurrentProject { get; }
     }
 
+    public class ApplicationDescription
+    {
+        public string Label { get; set; }
+        public string LocalUserSettingsDirectory { get; set; }
+    }
+
+    public class UserInterface
+    {
+        public object OwnerWindow { get; set; }
+    }
+
     public interface IApplicationModel
     {
+        ApplicationDescription Description { get; }
+        UserInterface UserInterface { get; }
         IProjectManager ProjectManager { get; }
         DomainElementEventChannel DomainElementEventChannel { get; }
         DomainElementEventChannel SupportElementEventChannel { get; }
         ScenarioEventChannel ScenarioEventChannel { get; }
+        ApplicationEventChannel ApplicationEventChannel { get; }
+    }
+
+    public interface IDomainApplicationModel : IApplicationModel
+    {
+    }
+
+    /// <summary>
+    /// A project whose changes are not saved yet once it is made dirty.
+    /// </summary>
+    public abstract class ProjectBase
+    {
+        public bool IsDirty { get; set; }
+
+        public void MakeDirty()
+        {
+            IsDirty = true;
+        }
     }
 
     /// <summary>
     /// The application: its event channels and the project manager.
     /// </summary>
-    public class HostApplicationModel : IApplicationModel, IProjectManager
+    public class HostApplicationModel : IDomainApplicationModel, IProjectManager
     {
+        private readonly ApplicationEventChannel m_applicationEventChannel = new ApplicationEventChannel();
+        private readonly ApplicationDescription m_description = new ApplicationDescription { Label = "Pipe Break Host" };
+        private readonly UserInterface m_userInterface = new UserInterface();
+
+        public ApplicationDescription Description { get { return m_description; } }
+        public UserInterface UserInterface { get { return m_userInterface; } }
+        public ApplicationEventChannel ApplicationEventChannel { get { return m_applicationEventChannel; } }
+
         private readonly DomainElementEventChannel m_domainElementEventChannel = new DomainElementEventChannel();
         private readonly DomainElementEventChannel m_supportElementEventChannel = new DomainElementEventChannel();
         private readonly ScenarioEventChannel m_scenarioEventChannel = new ScenarioEventChannel();
@@ -62,9 +110,10 @@ namespace Syrofen.Framework.Application
     /// <summary>
     /// A project open on a data set: its undo manager, options and dirty state.
     /// </summary>
-    public class DomainProject : IDomainProject
+    public class DomainProject : ProjectBase, IDomainProject
     {
         private readonly NumericPresentationManager m_numericPresentationManager = new NumericPresentationManager();
+        private readonly UserNotificationManager m_userNotificationManager = new UserNotificationManager();
 
         public DomainProject(HostApplicationModel aApplicationModel, DomainDataSet aDomainDataSet, string aLabel)
         {
@@ -80,15 +129,10 @@ namespace Syrofen.Framework.Application
         public IDomainDataSet DomainDataSet { get; private set; }
         public UndoManager UndoManager { get; private set; }
         public bool IsOpen { get; set; }
-        public bool IsDirty { get; set; }
         public string Label { get; private set; }
+        public UserNotificationManager UserNotificationManager { get { return m_userNotificationManager; } }
         public ProjectOptions Options { get; private set; }
         public NumericPresentationManager NumericPresentationManager { get { return m_numericPresentationManager; } }
         public IProjectManager ProjectManager { get; private set; }
-
-        public void MakeDirty()
-        {
-            IsDirty = true;
-        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
+using System.Net;
 using Syrofen.Framework.Adapting;
 using Syrofen.Support.Support;
 
@@ -128,5 +129,128 @@ namespace Syrofen.Framework.Windows.Forms.EditorModel
         IList ReportFieldDefinitions();
         string ElementLabel { get; }
         string ReportTypeKey { get; }
+    }
+}
+
+namespace Syrofen.Framework.Windows.Forms.Support
+{
+    using System.Drawing;
+
+    public delegate SizeF MeasureStringDelegate(string aText, Font aFont);
+}
+
+namespace Syrofen.Framework.Windows.Forms.XtraReports.EditorModel
+{
+    using System;
+    using System.IO;
+    using System.Windows.Forms;
+    using Syrofen.Framework.Application;
+    using Syrofen.Framework.Windows.Forms.Forms;
+    using Syrofen.Framework.Windows.Forms.Support;
+    using Syrofen.Framework.Windows.Forms.XtraReports.Support;
+
+    /// <summary>
+    /// Runs a report: writes the sections of its generators to an HTML file in the temp folder,
+    /// then shows that file's tables in a plain window.
+    /// </summary>
+    public class XtraGenericReportModel : IDisposable
+    {
+        private readonly ReportGeneratorCollection m_reportGenerators;
+
+        public XtraGenericReportModel(IProject aProject, ReportGeneratorCollection aReportGenerators)
+        {
+            m_reportGenerators = aReportGenerators;
+        }
+
+        public MeasureStringDelegate MeasureStringDelegate { get; set; }
+        public bool UsePageBreak { get; set; }
+        public string ReportFileName { get; private set; }
+
+        /// <summary>
+        /// The file of the last report run.
+        /// </summary>
+        public static string LastReportFileName { get; private set; }
+
+        public bool RunReport()
+        {
+            StringBuilder html = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>");
+            html.Append(WebUtility.HtmlEncode(m_reportGenerators.Label)).Append("</title></head><body>\n<h1>").Append(WebUtility.HtmlEncode(m_reportGenerators.Label)).Append("</h1>\n");
+            foreach (IReportGenerator generator in m_reportGenerators)
+            {
+                foreach (ITableReportSection section in generator.ReportSections)
+                {
+                    section.WriteHtml(html);
+                }
+            }
+            html.Append("</body></html>\n");
+            ReportFileName = Path.Combine(Path.GetTempPath(), "PipeBreakReport-" + Guid.NewGuid().ToString("N") + ".html");
+            File.WriteAllText(ReportFileName, html.ToString());
+            LastReportFileName = ReportFileName;
+            return true;
+        }
+
+        /// <summary>
+        /// Shows the report's file in a window, its tags stripped.
+        /// </summary>
+        public void OpenReport()
+        {
+            Form window = new Form { Text = m_reportGenerators.Label, Width = 800, Height = 600 };
+            string text = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(ReportFileName), "</(td|th)>", "\t");
+            text = System.Text.RegularExpressions.Regex.Replace(text, "</(tr|h1|h2)>", Environment.NewLine);
+            text = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(text, "<[^>]+>", string.Empty));
+            window.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, WordWrap = false, Text = ReportFileName + Environment.NewLine + text });
+            window.Show();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
+
+namespace Syrofen.Framework.Windows.Forms.Forms
+{
+    using System.Collections.Generic;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// The forms opened for a long task, closed together when it ends.
+    /// </summary>
+    public class FormManager
+    {
+        private static readonly FormManager s_current = new FormManager();
+        private readonly List<Form> m_forms = new List<Form>();
+
+        public static FormManager Current
+        {
+            get { return s_current; }
+        }
+
+        public void Add(Form aForm)
+        {
+            m_forms.Add(aForm);
+        }
+
+        public void CloseAll()
+        {
+            foreach (Form form in m_forms)
+            {
+                form.Close();
+                form.Dispose();
+            }
+            m_forms.Clear();
+        }
+    }
+
+    /// <summary>
+    /// A progress window for a task; it is kept by the form manager until the task ends.
+    /// </summary>
+    public class EyeCandyProgressForm : Form
+    {
+        public EyeCandyProgressForm(object aTaskModel, object aOwnerWindow)
+        {
+            Text = TextManager.Current["PleaseWait"];
+            FormManager.Current.Add(this);
+        }
     }
 }
