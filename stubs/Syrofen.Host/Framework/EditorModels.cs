@@ -32,7 +32,17 @@ namespace Syrofen.Framework.Adapting
     }
 
     public delegate void ItemsChangedHandler(object sender, ItemsChangedEventArgs e);
-    public delegate void PositionChangeHandler(object sender, int aPosition);
+    public class PositionEventArgs : EventArgs
+    {
+        public PositionEventArgs(int aPosition)
+        {
+            Position = aPosition;
+        }
+
+        public int Position { get; private set; }
+    }
+
+    public delegate void PositionChangeHandler(object sender, PositionEventArgs e);
 
     public enum SortOrder
     {
@@ -106,6 +116,9 @@ namespace Syrofen.Framework.Adapting
 
     public interface IListViewEditorModel : ITableEditorModel
     {
+        void AddNew();
+        void Commit();
+        void Delete(int aPosition);
         string GetRowLabelAt(int aindex);
         bool SetRowLabelAt(int aposition, string alabel);
         bool SupportsRowLabelEditing { get; }
@@ -212,7 +225,7 @@ namespace Syrofen.Framework.Adapting
         {
             if (PositionChanged != null)
             {
-                PositionChanged(this, aPosition);
+                PositionChanged(this, new PositionEventArgs(aPosition));
             }
         }
 
@@ -342,6 +355,11 @@ namespace Syrofen.Framework.Adapting
 
         public void Commit()
         {
+        }
+
+        public void AddNew()
+        {
+            New();
         }
 
         /// <summary>

@@ -87,6 +87,15 @@ namespace Syrofen.Framework.Adapting
         public bool ReadOnly { get; set; }
         public ReadOnlyDelegate ReadOnlyDelegate { get; set; }
 
+        /// <summary>
+        /// The value for the editor model's current element.
+        /// </summary>
+        public virtual object Value
+        {
+            get { return GetValueAt(EditorModel.Position); }
+            set { SetValueAt(EditorModel.Position, value); }
+        }
+
         public IList ExtraEditCommands
         {
             get { return m_extraEditCommands; }
@@ -293,6 +302,12 @@ namespace Syrofen.Framework.Adapting
         public NumericPresentationManager NumericPresentationManager { get; private set; }
 
         protected abstract ITableEditorModel NewTableEditorModelFor(object acollection);
+
+        public override object Value
+        {
+            get { return CollectionTableEditorModel; }
+            set { }
+        }
 
         /// <summary>
         /// The table editor model of the collection of the element being edited.

@@ -18,22 +18,26 @@ namespace Syrofen.Framework.Application
         ShowingReport,
         ShowReportFinished,
         SelectionModelStarting,
-        SelectionModelFinished
+        SelectionModelFinished,
+        ProjectClosing,
+        ProjectOpened
     }
 
-    public class ApplicationChangedEventArgs : EventArgs
+    public class ApplicationChangedArgs : EventArgs
     {
-        public ApplicationChangedEventArgs(ApplicationChangeType aApplicationChangeType)
+        public ApplicationChangedArgs(ApplicationChangeType aChangeType)
         {
-            ApplicationChangeType = aApplicationChangeType;
+            ChangeType = aChangeType;
         }
 
-        public ApplicationChangeType ApplicationChangeType { get; private set; }
+        public ApplicationChangeType ChangeType { get; private set; }
     }
+
+    public delegate void ApplicationChangedHandler(object sender, ApplicationChangedArgs e);
 
     public interface IApplicationEventChannel
     {
-        event EventHandler<ApplicationChangedEventArgs> ApplicationChanged;
+        event ApplicationChangedHandler ApplicationChanged;
         void NotifyApplicationChanged(object aSender, ApplicationChangeType aApplicationChangeType);
     }
 
@@ -42,13 +46,13 @@ namespace Syrofen.Framework.Application
     /// </summary>
     public class ApplicationEventChannel : IApplicationEventChannel
     {
-        public event EventHandler<ApplicationChangedEventArgs> ApplicationChanged;
+        public event ApplicationChangedHandler ApplicationChanged;
 
         public void NotifyApplicationChanged(object aSender, ApplicationChangeType aApplicationChangeType)
         {
             if (ApplicationChanged != null)
             {
-                ApplicationChanged(aSender, new ApplicationChangedEventArgs(aApplicationChangeType));
+                ApplicationChanged(aSender, new ApplicationChangedArgs(aApplicationChangeType));
             }
         }
     }
