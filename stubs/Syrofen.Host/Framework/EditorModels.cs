@@ -261,6 +261,42 @@ namespace Syrofen.Framework.Adapting
             InitializeElementIds();
             InitializeFieldDefinitions();
             Position = Count > 0 ? 0 : -1;
+            if (m_channel != null)
+            {
+                m_channel.ElementsChanged += Channel_ElementsChanged;
+            }
+        }
+
+        public override void Dispose()
+        {
+            if (m_channel != null)
+            {
+                m_channel.ElementsChanged -= Channel_ElementsChanged;
+            }
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// Another model's change to elements of this type: added or deleted elements are read
+        /// again, other changes shown again.
+        /// </summary>
+        private void Channel_ElementsChanged(object sender, DomainElementsChangedEventArgs e)
+        {
+            if (sender == this || e.ElementTypeID != m_elementTypeID)
+            {
+                return;
+            }
+            if (e.ElementChangeType == ElementChangeType.Added || e.ElementChangeType == ElementChangeType.Deleted)
+            {
+                int id = ElementId;
+                InitializeElementIds();
+                Position = PositionOf(id) >= 0 ? PositionOf(id) : Math.Min(Position, Count - 1);
+                OnItemsChanged(new ItemsChangedEventArgs(ItemChangeType.NewDataSet, new ArrayList()));
+            }
+            else
+            {
+                OnItemsChanged(new ItemsChangedEventArgs(ItemChangeType.Refreshed, new ArrayList()));
+            }
         }
 
         public IModelingElementManager Manager

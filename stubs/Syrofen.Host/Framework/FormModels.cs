@@ -162,6 +162,34 @@ namespace Syrofen.Framework.Windows.Forms.Library
     {
         public static Action<string, string> Handler { get; set; }
 
+        /// <summary>
+        /// Takes the questions instead of a message box when set.
+        /// </summary>
+        public static Func<string, DialogResult> ResponseHandler { get; set; }
+
+        public static void ShowInfo(string aMessage, string aCaption)
+        {
+            if (Handler != null)
+            {
+                Handler(aMessage, aCaption);
+                return;
+            }
+            MessageBox.Show(aMessage, aCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>
+        /// Asks whether to delete; the deletion can be undone.
+        /// </summary>
+        public static DialogResult ShowDeleteUndoConfirmationResponseMessageBox(IWin32Window aOwner)
+        {
+            string question = Syrofen.Support.Support.TextManager.Current["DeleteUndoConfirmation"];
+            if (ResponseHandler != null)
+            {
+                return ResponseHandler(question);
+            }
+            return MessageBox.Show(aOwner, question, Syrofen.Support.Support.TextManager.Current["tooltipDelete"], MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        }
+
         public static void ShowWarning(string aMessage, string aCaption)
         {
             if (Handler != null)
@@ -178,6 +206,18 @@ namespace Syrofen.Framework.Windows.Forms.Library
     /// </summary>
     public static class FormLibrary
     {
+        public static void Show(Form aForm, IWin32Window aOwner)
+        {
+            aForm.Owner = aOwner as Form;
+            aForm.Show();
+        }
+
+        public static DialogResult ShowDialog(Form aForm, IWin32Window aOwner, bool aCenterOnOwner)
+        {
+            aForm.StartPosition = aCenterOnOwner ? FormStartPosition.CenterParent : FormStartPosition.CenterScreen;
+            return aForm.ShowDialog(aOwner);
+        }
+
         public static void EnableOwnerWindow(object aOwnerWindow)
         {
             Control control = aOwnerWindow as Control;
