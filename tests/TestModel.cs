@@ -11,8 +11,10 @@ namespace Syrofen.Water.PipeBreak.Tests
     /// <summary>
     /// The sample model opened as the host opens it: the module's strings and schema registered.
     /// </summary>
-    public class TestModel
+    public class TestModel : Syrofen.Support.User.IMessageHandler
     {
+        private readonly System.Collections.Generic.List<string> m_messages = new System.Collections.Generic.List<string>();
+
         public const int BaseScenario = 1, FutureScenario = 2, BasePipeBreak = 10, FuturePipeBreak = 11;
         public const int CastIron = 201, DuctileIron = 202, Analysis = 301, OldMains = 401;
 
@@ -24,11 +26,25 @@ namespace Syrofen.Water.PipeBreak.Tests
             {
                 DataSet = DomainDataSet.Open(Path.Combine(Path.GetDirectoryName(typeof(TestModel).Assembly.Location), "PipeBreakSample.xml"), schema);
             }
+            Syrofen.Framework.Windows.Forms.Library.MessageBoxLibrary.Handler = (aMessage, aCaption) => m_messages.Add(aMessage);
             ApplicationModel = new HostApplicationModel();
             Project = new DomainProject(ApplicationModel, DataSet, "PipeBreakSample");
         }
 
         public DomainDataSet DataSet { get; private set; }
+
+        /// <summary>
+        /// The message boxes and warnings shown, in order.
+        /// </summary>
+        public System.Collections.Generic.List<string> Messages
+        {
+            get { return m_messages; }
+        }
+
+        public void ShowWarning(string aMessage)
+        {
+            m_messages.Add(aMessage);
+        }
         public HostApplicationModel ApplicationModel { get; private set; }
         public DomainProject Project { get; private set; }
 

@@ -30,7 +30,7 @@ namespace Syrofen.Framework.Windows.Forms
     }
 }
 
-namespace Syrofen.Framework.Windows.Forms.Support
+namespace Syrofen.Framework.Windows.Forms.Forms
 {
     /// <summary>
     /// The host's icons; art is not had here, so every name gives a blank 16x16 icon.
