@@ -29,6 +29,11 @@ namespace Syrofen.Domain
             m_alternativeIDs[aAlternativeTypeName] = aAlternativeID;
         }
 
+        public void AlternativeID(string alternativeTypeName, int alternativeID)
+        {
+            SetAlternativeID(alternativeTypeName, alternativeID);
+        }
+
         public IEnumerable<KeyValuePair<string, int>> AlternativeIDs()
         {
             return m_alternativeIDs;
@@ -38,7 +43,7 @@ namespace Syrofen.Domain
     /// <summary>
     /// The elements of one type: their ids, fields and selection.
     /// </summary>
-    public class ElementManager : IDomainElementManager, ISupportElementManager, ISelectionSetManager, IAlternativeManager
+    public partial class ElementManager : IDomainElementManager, ISupportElementManager, ISelectionSetManager, IAlternativeManager
     {
         protected readonly DomainDataSet m_domainDataSet;
         private readonly ModelingElementType m_elementType;

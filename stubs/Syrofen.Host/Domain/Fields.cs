@@ -23,7 +23,7 @@ namespace Syrofen.Domain
     /// stored for it, one a (context, element) pair. The context is the alternative of an
     /// alternative field, the scenario of a result field, and 0 otherwise.
     /// </summary>
-    public class FieldType
+    public partial class FieldType
     {
         private readonly Dictionary<long, object> m_values = new Dictionary<long, object>();
 

@@ -103,6 +103,7 @@ namespace Syrofen.Domain
     {
         IField DomainElementField(string name, string alternativeTypeName);
         IField ResultField(string name, string resultRecordTypeName);
+        FieldCollection SupportedFields();
     }
 
     public interface ISupportElementManager : IModelingElementManager
@@ -138,6 +139,7 @@ namespace Syrofen.Domain
     {
         int Id { get; }
         int AlternativeID(string alternativeTypeName);
+        void AlternativeID(string alternativeTypeName, int alternativeID);
     }
 
     public interface IScenarioManager : IModelingElementManager
@@ -171,5 +173,6 @@ namespace Syrofen.Domain
         IAlternativeManager AlternativeManager(string alternativeTypeName);
         DomainDataSetType DomainDataSetType();
         object NumericalEngine(string name);
+        DomainDataSetManager DomainDataSetManager { get; }
     }
 }

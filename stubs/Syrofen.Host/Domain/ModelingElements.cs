@@ -9,9 +9,10 @@ namespace Syrofen.Domain
     }
 
     /// <summary>
-    /// An element of the data set, known by its id.
+    /// An element of the data set, known by its id; made with its data set, it also tells its
+    /// type and label.
     /// </summary>
-    public class ModelingElement : IModelingElement
+    public partial class ModelingElement : IModelingElement
     {
         public ModelingElement(int aId)
         {
@@ -23,5 +24,12 @@ namespace Syrofen.Domain
 
     public class ModelingElementCollection : List<IModelingElement>
     {
+        /// <summary>
+        /// The element at an index, as the domain element it is in the collections of a sync.
+        /// </summary>
+        public new IDomainElement this[int aIndex]
+        {
+            get { return (IDomainElement)base[aIndex]; }
+        }
     }
 }

@@ -72,7 +72,7 @@ namespace Syrofen.Framework.Adapting
     }
 }
 
-namespace Syrofen.Framework.Collections
+namespace Syrofen.Framework.Adapting
 {
     /// <summary>
     /// The system record of one alternative: one element, the alternative itself.

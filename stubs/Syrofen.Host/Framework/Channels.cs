@@ -48,7 +48,9 @@ namespace Syrofen.Framework.Support
     public enum ScenarioChangeType
     {
         ScenarioDataChanged,
-        ActiveScenarioChanged
+        ActiveScenarioChanged,
+        CurrentScenarioChanged = ActiveScenarioChanged,
+        ProposedChangeCreated
     }
 
     public class ScenarioChangedEventArgs : EventArgs
@@ -61,6 +63,11 @@ namespace Syrofen.Framework.Support
 
         public ScenarioChangeType ScenarioChangeType { get; private set; }
         public int ScenarioID { get; private set; }
+
+        /// <summary>
+        /// The element of the scenario that changed (an alternative), or 0.
+        /// </summary>
+        public int ChangedElementID { get; set; }
     }
 
     public interface IScenarioEventChannel
@@ -81,6 +88,14 @@ namespace Syrofen.Framework.Support
             if (ScenarioChanged != null)
             {
                 ScenarioChanged(aSender, new ScenarioChangedEventArgs(aScenarioChangeType, aScenarioID));
+            }
+        }
+
+        public void NotifyScenarioChanged(object aSender, ScenarioChangeType aScenarioChangeType, int aScenarioID, int aChangedElementID)
+        {
+            if (ScenarioChanged != null)
+            {
+                ScenarioChanged(aSender, new ScenarioChangedEventArgs(aScenarioChangeType, aScenarioID) { ChangedElementID = aChangedElementID });
             }
         }
     }

@@ -151,12 +151,45 @@ namespace Syrofen.Framework.Application
 namespace Syrofen.Framework.Windows.Forms.Library
 {
     /// <summary>
+    /// The questions whose answer the user may keep.
+    /// </summary>
+    public enum PromptKey
+    {
+        ClearUndoForModelBuilderImportPrompt
+    }
+
+    /// <summary>
     /// Message boxes. The host shows them; a caller may set Handler to take them instead (the
     /// tests record them).
     /// </summary>
     public static class MessageBoxLibrary
     {
         public static Action<string, string> Handler { get; set; }
+
+        /// <summary>
+        /// Takes the questions instead of a message box when set.
+        /// </summary>
+        public static Func<string, DialogResult> ResponseHandler { get; set; }
+
+        /// <summary>
+        /// Asks a Yes/No question. The stand-in keeps no answers, so it asks each time: the
+        /// response handler answers when set; with only Handler set, it is told the question and
+        /// the default answer is taken.
+        /// </summary>
+        public static DialogResult ShowStoredResponseMessageBox(PromptKey aKey, DialogResult aDefaultResponse, IWin32Window aOwner, string aMessage, string aCaption)
+        {
+            if (ResponseHandler != null)
+            {
+                return ResponseHandler(aMessage);
+            }
+            if (Handler != null)
+            {
+                Handler(aMessage, aCaption);
+                return aDefaultResponse;
+            }
+            return MessageBox.Show(aOwner, aMessage, aCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                aDefaultResponse == DialogResult.No ? MessageBoxDefaultButton.Button2 : MessageBoxDefaultButton.Button1);
+        }
 
         public static void ShowWarning(string aMessage, string aCaption)
         {
@@ -170,10 +203,16 @@ namespace Syrofen.Framework.Windows.Forms.Library
     }
 
     /// <summary>
-    /// Enables and disables the windows that own a form.
+    /// Shows forms, and enables and disables the windows that own them.
     /// </summary>
     public static class FormLibrary
     {
+        public static void Show(Form aForm, IWin32Window aOwner)
+        {
+            aForm.Owner = aOwner as Form;
+            aForm.Show();
+        }
+
         public static void EnableOwnerWindow(object aOwnerWindow)
         {
             Control control = aOwnerWindow as Control;

@@ -3,6 +3,7 @@ using System;
 using Syrofen.Domain;
 using Syrofen.Framework.Manager;
 using Syrofen.Framework.Support;
+using Syrofen.Support.Environment;
 
 namespace Syrofen.Framework.Application
 {
@@ -26,6 +27,8 @@ namespace Syrofen.Framework.Application
     public interface IDomainProject : IProject
     {
         IDomainDataSet DomainDataSet { get; }
+        IScenarioManager ScenarioManager { get; }
+        string FullPath { get; }
         ProjectOptions Options { get; }
         NumericPresentationManager NumericPresentationManager { get; }
         IProjectManager ProjectManager { get; }
@@ -91,7 +94,22 @@ namespace Syrofen.Framework.Application
         private readonly ApplicationDescription m_description = new ApplicationDescription { Label = "Pipe Break Host" };
         private readonly UserInterface m_userInterface = new UserInterface();
 
-        public ApplicationDescription Description { get { return m_description; } }
+        /// <summary>
+        /// The application's description; its local settings folder is the host's
+        /// (~/.config/PipeBreakHost) unless set.
+        /// </summary>
+        public ApplicationDescription Description
+        {
+            get
+            {
+                if (m_description.LocalUserSettingsDirectory == null)
+                {
+                    m_description.LocalUserSettingsDirectory = HostEnvironment.LocalUserSettingsDirectory;
+                }
+                return m_description;
+            }
+        }
+
         public UserInterface UserInterface { get { return m_userInterface; } }
         public ApplicationEventChannel ApplicationEventChannel { get { return m_applicationEventChannel; } }
 
@@ -127,6 +145,17 @@ namespace Syrofen.Framework.Application
         }
 
         public IDomainDataSet DomainDataSet { get; private set; }
+
+        public IScenarioManager ScenarioManager
+        {
+            get { return DomainDataSet.ScenarioManager; }
+        }
+
+        /// <summary>
+        /// The model file of the project, when it has one.
+        /// </summary>
+        public string FullPath { get; set; }
+
         public UndoManager UndoManager { get; private set; }
         public bool IsOpen { get; set; }
         public string Label { get; private set; }

@@ -105,6 +105,7 @@ namespace Syrofen.Mapping.Support
         void SelectElements(IDomainProject aProject, SelectionSetItemCollection aItems, bool aClearFirst);
         void DoMultipleSelect(IMultipleSelectEx aMultipleSelect, bool aClearFirst, string aPrompt);
         void NotifyUndoManagerReset();
+        void NotifyUndoManagerReset(IDomainProject aProject);
     }
 
     /// <summary>
@@ -161,6 +162,14 @@ namespace Syrofen.Mapping.Support
         {
         }
 
+        /// <summary>
+        /// The map keeps no undo state of its own, for any project.
+        /// </summary>
+        public void NotifyUndoManagerReset(IDomainProject aProject)
+        {
+            NotifyUndoManagerReset();
+        }
+
         private void SetStatus(string aText)
         {
             StatusText = aText;
@@ -171,15 +180,18 @@ namespace Syrofen.Mapping.Support
         }
     }
 
+    public class SyrofenArcGisHelper : Syrofen.Framework.Support.ISyrofenArcGisHelper
+    {
+    }
+}
+
+namespace Syrofen.Framework.Support
+{
     /// <summary>
     /// The ArcGIS link; ArcGIS is not rebuilt. The host makes one only when run with --arcgis,
     /// so that the geodatabase and geonetwork sources are offered.
     /// </summary>
     public interface ISyrofenArcGisHelper
-    {
-    }
-
-    public class SyrofenArcGisHelper : ISyrofenArcGisHelper
     {
     }
 }

@@ -30,6 +30,14 @@ namespace Syrofen.Support.Units
         public int Decimals { get; private set; }
         public string Label { get; private set; }
 
+        /// <summary>
+        /// The unit values are shown in; values are not converted, so it is the stored unit.
+        /// </summary>
+        public Unit DisplayUnit
+        {
+            get { return Unit; }
+        }
+
         public string UnitLabel
         {
             get { return Unit == Unit.UnitlessPercent ? "%" : string.Empty; }

@@ -1,5 +1,6 @@
-// Stand-in host: messages to the user and trace output.
+// Stand-in host: messages to the user, trace output and the host's settings folder.
 using System;
+using System.IO;
 
 namespace Syrofen.Support.User
 {
@@ -10,6 +11,20 @@ namespace Syrofen.Support.User
 }
 
 namespace Syrofen.Support.Environment
+{
+    /// <summary>
+    /// Where the host keeps its settings: ~/.config/PipeBreakHost (the user's application data).
+    /// </summary>
+    public static class HostEnvironment
+    {
+        public static string LocalUserSettingsDirectory
+        {
+            get { return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "PipeBreakHost"); }
+        }
+    }
+}
+
+namespace Syrofen.Support.Library
 {
     public enum HmTraceLevel
     {
