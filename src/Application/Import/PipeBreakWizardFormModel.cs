@@ -229,13 +229,13 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 							#region Make Scenario Current
 
 							// The action runs on a new UndoManager rather than the project's,
-							// whose history is reset just below. Re-selecting the synced scenario
+							// whose history is reset just below. Re-selecting the original scenario
 							// lets the current project's views pick up the imported data.
 							var changeToOriginalScenarioAction =
 								new UndoableScenarioMakeCurrentAction(AssignedProject,
 																	  DomainApplicationModel.ScenarioEventChannel,
 																	  AssignedProject.DomainDataSet.ScenarioManager,
-																	  syncAlternativeID,
+																	  originalScenarioID,
 																	  FeatureManager );
 							changeToOriginalScenarioAction.DoAction(new UndoManager(1));
 

@@ -304,7 +304,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 					// In break history mode each record only feeds the break counters, so no
 					// per-record status is reported.
-					if ( TableFormat != TableFormatType.Standard )
+					if ( TableFormat != TableFormatType.PipeBreakTable )
 					{
 						continue;
 					}
@@ -414,7 +414,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			// history expects many records per pipe.
 			if ( HasElementKeyBeenAddedInThisRun( keyValue, HmEnumExternalTableLinkTypes.Pipe ) )
 			{
-				if ( TableFormat == TableFormatType.Standard )
+				if ( TableFormat == TableFormatType.PipeBreakTable )
 				{
 					result = SyncResult.WarningDuplicateKeyIgnored;
 				}

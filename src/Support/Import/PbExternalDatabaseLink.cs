@@ -42,34 +42,34 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			switch(name)
 			{
 				case "PbOleDBExternalDatabaseType":
-					return new PbOleDBExternalDatabaseType();
+					return new PbOleDBExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbOleDBMultifileExternalDatabaseType":
-					return new PbOleDBMultifileExternalDatabaseType();
+					return new PbOleDBMultifileExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbOleDBUniversalDataLinkExternalDatabaseType":
-					return new PbOleDBUniversalDataLinkExternalDatabaseType();
+					return new PbOleDBUniversalDataLinkExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbGeodatabaseExternalDatabaseType":
-					return new PbGeodatabaseExternalDatabaseType(default(HmEnumExternalDatabaseTypes), ArcGISHelper);
+					return new PbGeodatabaseExternalDatabaseType(default(HmEnumExternalDatabaseTypes), ArcGISHelper, null, null, null);
 
 				case "PbGeonetworkExternalDatabaseType":
-					return new PbGeonetworkExternalDatabaseType(default(HmEnumExternalDatabaseTypes), ArcGISHelper);
+					return new PbGeonetworkExternalDatabaseType(default(HmEnumExternalDatabaseTypes), ArcGISHelper, null, null, null);
 
 				case "PbShapeFileExternalDatabaseType":
-					return new PbShapeFileExternalDatabaseType();
+					return new PbShapeFileExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbAutoCADExternalDatabaseType":
-					return new PbAutoCADExternalDatabaseType();
+					return new PbAutoCADExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbDBaseExternalDatabaseType":
-					return new PbDBaseExternalDatabaseType();
+					return new PbDBaseExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null);
 
 				case "PbDAOExternalDatabaseType":
-					return new PbDAOExternalDatabaseType();
+					return new PbDAOExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 
 				case "PbOracleExternalDatabaseType":
-					return new PbOracleExternalDatabaseType();
+					return new PbOracleExternalDatabaseType(default(HmEnumExternalDatabaseTypes), null, null, null);
 			}
 
 			throw new InvalidOperationException("Unable to create External Database Type for: " + name);

@@ -1,6 +1,5 @@
 using Syrofen.Support.User;
 using Syrofen.Support.Support;
-using Syrofen.Support.Extensions;
 using Syrofen.Framework.Support;
 using Syrofen.Framework.Application;
 using Syrofen.Framework.Windows.Forms.Support;
@@ -11,12 +10,9 @@ using SyrofenFrameworkSupport = Syrofen.Framework.Support;
 using Syrofen.Domain;
 using Syrofen.Domain.ModelingObjects;
 using Syrofen.ModelBuilder;
-using Syrofen.ModelBuilder.ExtensionMethods;
 using Syrofen.ModelBuilder.Support;
 
 using Syrofen.Water.PipeBreak.EditorModel.Alternatives;
-using IWinformsIElementOutputDialog = Syrofen.ModelBuilder.IElementOutputDialogModel;
-using Syrofen.Water.PipeBreak.Support.Alternatives;
 
 
 
