@@ -155,6 +155,14 @@ namespace Syrofen.Framework.Application
 namespace Syrofen.Framework.Windows.Forms.Library
 {
     /// <summary>
+    /// The questions whose answer the user may keep.
+    /// </summary>
+    public enum PromptKey
+    {
+        ClearUndoForModelBuilderImportPrompt
+    }
+
+    /// <summary>
     /// Message boxes. The host shows them; a caller may set Handler to take them instead (the
     /// tests record them).
     /// </summary>
@@ -190,6 +198,26 @@ namespace Syrofen.Framework.Windows.Forms.Library
             return MessageBox.Show(aOwner, question, Syrofen.Support.Support.TextManager.Current["tooltipDelete"], MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         }
 
+        /// <summary>
+        /// Asks a Yes/No question. The stand-in keeps no answers, so it asks each time: the
+        /// response handler answers when set; with only Handler set, it is told the question and
+        /// the default answer is taken.
+        /// </summary>
+        public static DialogResult ShowStoredResponseMessageBox(PromptKey aKey, DialogResult aDefaultResponse, IWin32Window aOwner, string aMessage, string aCaption)
+        {
+            if (ResponseHandler != null)
+            {
+                return ResponseHandler(aMessage);
+            }
+            if (Handler != null)
+            {
+                Handler(aMessage, aCaption);
+                return aDefaultResponse;
+            }
+            return MessageBox.Show(aOwner, aMessage, aCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                aDefaultResponse == DialogResult.No ? MessageBoxDefaultButton.Button2 : MessageBoxDefaultButton.Button1);
+        }
+
         public static void ShowWarning(string aMessage, string aCaption)
         {
             if (Handler != null)
@@ -202,7 +230,7 @@ namespace Syrofen.Framework.Windows.Forms.Library
     }
 
     /// <summary>
-    /// Enables and disables the windows that own a form.
+    /// Shows forms, and enables and disables the windows that own them.
     /// </summary>
     public static class FormLibrary
     {
