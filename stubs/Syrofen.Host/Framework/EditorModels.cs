@@ -193,7 +193,7 @@ namespace Syrofen.Framework.Adapting
 
         public IFieldDefinition FieldDefinitionNamed(string aName)
         {
-            foreach (IFieldDefinition fieldDefinition in m_fieldDefinitions)
+            foreach (IFieldDefinition fieldDefinition in FieldDefinitions)
             {
                 if (fieldDefinition.Name == aName)
                 {

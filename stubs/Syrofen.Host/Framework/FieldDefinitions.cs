@@ -23,6 +23,7 @@ namespace Syrofen.Framework.Adapting
         string Label { get; }
         FieldDataType FieldDataType { get; }
         IList ExtraEditCommands { get; }
+        object Value { get; set; }
         bool IsReadOnlyAt(int aPosition);
     }
 
