@@ -5,7 +5,10 @@ using System.IO;
 using System.Resources;
 using System.Windows.Forms;
 using Syrofen.Domain;
+using Syrofen.Framework.Adapting;
 using Syrofen.Framework.Application;
+using Syrofen.Framework.Support;
+using Syrofen.Framework.Windows.Forms.Library;
 using Syrofen.Mapping.Support;
 using Syrofen.Support.Support;
 using Syrofen.Water.PipeBreak.Application.Components;
@@ -55,23 +58,29 @@ namespace PipeBreakHost
 
         /// <summary>
         /// Opens the pipe break group editor for both group commands: the arguments are the owner
-        /// window, the helper to tell when it closes (or null) and the representative id.
+        /// window, the helper to tell when it closes (or null) and the representative id. The
+        /// main window and the owner wait, disabled, until the editor closes.
         /// </summary>
         public void ExecuteCommand(CommandType aCommandType, object[] aArguments)
         {
             Form owner = aArguments[0] as Form;
+            object mainWindow = ApplicationModel.UserInterface.OwnerWindow;
             PipeBreakGroupEventHelper helper = aArguments[1] as PipeBreakGroupEventHelper;
             PipeBreakGroupEditorFormModel formModel = new PipeBreakGroupEditorFormModel(ApplicationModel, Project, FeatureManager, owner, Convert.ToInt32(aArguments[2]));
             PipeBreakGroupEditorForm form = new PipeBreakGroupEditorForm(formModel);
             form.FormClosed += (s, e) =>
             {
                 formModel.Dispose();
+                FormLibrary.EnableOwnerWindow(mainWindow);
+                FormLibrary.EnableOwnerWindow(owner);
                 if (helper != null)
                 {
                     helper.NotifyPipeBreakGroupClosed();
                 }
             };
             form.Show(owner);
+            FormLibrary.DisableOwnerWindow(mainWindow);
+            FormLibrary.DisableOwnerWindow(owner);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace PipeBreakHost
             ToolStripMenuItem edit = new ToolStripMenuItem("&Edit");
             edit.DropDownItems.Add("&Undo", null, (s, e) => Session(Undo));
             ToolStripMenuItem components = new ToolStripMenuItem("&Components");
-            components.DropDownItems.Add("Pipe Break &Analysis...", null, (s, e) => Session(OpenAnalysisEditor));
+            components.DropDownItems.Add("Pipe Break &Analysis...", null, (s, e) => Session(() => OpenAnalysisEditor()));
             components.DropDownItems.Add("Pipe Break &Groups...", null, (s, e) => Session(() =>
                 m_session.ExecuteCommand(CommandType.PipeBreakGroupForm, new object[] { this, null, m_session.DataSet.ActiveScenarioID })));
             m_alternativesMenu.DropDownItems.Add(m_pipeBreakAlternativesMenu);

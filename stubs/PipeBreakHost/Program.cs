@@ -14,6 +14,7 @@ namespace PipeBreakHost
         public static void Main(string[] aArgs)
         {
             Application.EnableVisualStyles();
+            Application.ThreadException += (s, e) => MessageBox.Show(e.Exception.ToString(), "Pipe Break Host", MessageBoxButtons.OK, MessageBoxIcon.Error);
             string fileName = null;
             bool arcGis = false;
             foreach (string arg in aArgs)

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Syrofen.Framework.Adapting;
 using Syrofen.Framework.Application;
+using Syrofen.Framework.Windows.Forms;
 using Syrofen.Framework.Windows.Forms.Components;
 using Syrofen.Framework.Windows.Forms.Forms;
 using Syrofen.Support.Support;

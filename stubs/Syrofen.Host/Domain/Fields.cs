@@ -54,10 +54,17 @@ namespace Syrofen.Domain
             return m_values.TryGetValue(Key(aContext, aId), out aValue);
         }
 
+        /// <summary>
+        /// The stored value, else the default; a collection's default is a new empty one.
+        /// </summary>
         public object GetValue(int aContext, int aId)
         {
             object value;
-            return TryGetValue(aContext, aId, out value) ? value : DefaultValue;
+            if (TryGetValue(aContext, aId, out value))
+            {
+                return value;
+            }
+            return DataType == FieldDataType.Collection && Kind == FieldKind.ModelingElement ? new HmIDCollection() : DefaultValue;
         }
 
         public void SetValue(int aContext, int aId, object aValue)

@@ -45,8 +45,8 @@ namespace Syrofen.Framework.Manager
     }
 
     /// <summary>
-    /// The formatters by name, each made on first use with two decimals; a name with "Percent"
-    /// shows fractions as percentages.
+    /// The formatters by name, each made on first use: six decimals for a rate, three for a
+    /// factor, two otherwise; a name with "Percent" shows fractions as percentages.
     /// </summary>
     public class NumericPresentationManager
     {
@@ -60,7 +60,8 @@ namespace Syrofen.Framework.Manager
                 if (!m_formatters.TryGetValue(aName ?? string.Empty, out formatter))
                 {
                     Unit unit = (aName ?? string.Empty).Contains("Percent") ? Unit.UnitlessPercent : Unit.UnitlessUnit;
-                    formatter = new NumericFormatter(m_formatters.Count, aName, unit, "f", 2, unit, unit, false, aName);
+                    int decimals = (aName ?? string.Empty).EndsWith("Rate") ? 6 : (aName ?? string.Empty).EndsWith("Factor") ? 3 : 2;
+                    formatter = new NumericFormatter(m_formatters.Count, aName, unit, "f", decimals, unit, unit, false, aName);
                     m_formatters[aName ?? string.Empty] = formatter;
                 }
                 return formatter;

@@ -198,8 +198,10 @@ namespace Syrofen.Framework.Windows.Forms.XtraReports.EditorModel
             string text = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(ReportFileName), "</(td|th)>", "\t");
             text = System.Text.RegularExpressions.Regex.Replace(text, "</(tr|h1|h2)>", Environment.NewLine);
             text = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(text, "<[^>]+>", string.Empty));
-            window.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, WordWrap = false, Text = ReportFileName + Environment.NewLine + text });
+            TextBox textBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, WordWrap = false, Text = ReportFileName + Environment.NewLine + text };
+            window.Controls.Add(textBox);
             window.Show();
+            textBox.Select(0, 0);
         }
 
         public void Dispose()

@@ -15,13 +15,6 @@ using Syrofen.Support.User;
 namespace Syrofen.Framework.Windows.Forms.Support
 {
     /// <summary>
-    /// The host's help; its help files can't be had.
-    /// </summary>
-    public class HtmlHelp
-    {
-    }
-
-    /// <summary>
     /// Asks questions in message boxes.
     /// </summary>
     public class WinFormMessageHandler : IMessageQuestionHandler

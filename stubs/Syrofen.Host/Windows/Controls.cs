@@ -270,7 +270,13 @@ namespace Syrofen.Framework.Windows.Forms.Components
                 if (choice != null)
                 {
                     ComboBox comboBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "Key", ValueMember = "Value" };
-                    comboBox.SelectionChangeCommitted += (s, e) => Write(((DictionaryEntryEx)comboBox.SelectedItem).Value);
+                    comboBox.SelectedIndexChanged += (s, e) =>
+                    {
+                        if (comboBox.SelectedItem != null)
+                        {
+                            Write(((DictionaryEntryEx)comboBox.SelectedItem).Value);
+                        }
+                    };
                     m_input = comboBox;
                 }
                 else if (value.FieldDataType == FieldDataType.Boolean)
@@ -470,7 +476,7 @@ namespace Syrofen.Framework.Windows.Forms.Grid.Components
                 foreach (IPositioningFieldDefinition fieldDefinition in Columns())
                 {
                     DataGridViewColumn column = fieldDefinition.FieldDataType == FieldDataType.Boolean ? new DataGridViewCheckBoxColumn()
-                        : fieldDefinition is ChoiceDomainFieldDefinition ? (DataGridViewColumn)new DataGridViewComboBoxColumn { DisplayMember = "Key", ValueMember = "Value", DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing }
+                        : fieldDefinition is ChoiceDomainFieldDefinition ? (DataGridViewColumn)new DataGridViewComboBoxColumn { DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing }
                         : new DataGridViewTextBoxColumn();
                     column.Name = fieldDefinition.Name;
                     column.HeaderText = fieldDefinition.Label;
@@ -510,9 +516,17 @@ namespace Syrofen.Framework.Windows.Forms.Grid.Components
                 object value = fieldDefinition.GetValueAt(aRow);
                 if (cell is DataGridViewComboBoxCell)
                 {
+                    // The cell lists the choices' labels; the end of an edit maps a label back.
                     DataGridViewComboBoxCell comboBoxCell = (DataGridViewComboBoxCell)cell;
-                    comboBoxCell.DataSource = ((ChoiceDomainFieldDefinition)fieldDefinition).ChoicesAt(aRow);
-                    comboBoxCell.Value = value;
+                    comboBoxCell.Items.Clear();
+                    foreach (DictionaryEntryEx entry in ((ChoiceDomainFieldDefinition)fieldDefinition).ChoicesAt(aRow))
+                    {
+                        comboBoxCell.Items.Add(entry.Key);
+                        if (Equals(entry.Value, value))
+                        {
+                            comboBoxCell.Value = entry.Key;
+                        }
+                    }
                 }
                 else
                 {
@@ -535,9 +549,19 @@ namespace Syrofen.Framework.Windows.Forms.Grid.Components
             }
             IPositioningFieldDefinition fieldDefinition = (IPositioningFieldDefinition)m_grid.Columns[e.ColumnIndex].Tag;
             object value = m_grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            if (fieldDefinition is ChoiceDomainFieldDefinition)
+            {
+                foreach (DictionaryEntryEx entry in ((ChoiceDomainFieldDefinition)fieldDefinition).ChoicesAt(e.RowIndex))
+                {
+                    if (Equals(entry.Key, value))
+                    {
+                        value = entry.Value;
+                    }
+                }
+            }
             try
             {
-                fieldDefinition.SetValueAt(e.RowIndex, value is string ? FieldValueText.Parse(fieldDefinition, (string)value) : value);
+                fieldDefinition.SetValueAt(e.RowIndex, value is string && !(fieldDefinition is ChoiceDomainFieldDefinition) ? FieldValueText.Parse(fieldDefinition, (string)value) : value);
             }
             catch (FormatException)
             {

@@ -10,7 +10,7 @@ using Syrofen.Framework.Windows.Forms.Library;
 using Syrofen.Support.Support;
 using Syrofen.Support.User;
 
-namespace Syrofen.Framework.Windows.Forms
+namespace Syrofen.Framework.Windows.Forms.Support
 {
     /// <summary>
     /// The help of the host; its help files are not had here, so a topic is named in a message.
@@ -88,6 +88,11 @@ namespace Syrofen.Framework.Windows.Forms.Forms
             Cursor.Current = Cursors.Default;
         }
     }
+}
+
+namespace Syrofen.Framework.Windows.Forms
+{
+    using Syrofen.Framework.Windows.Forms.Support;
 
     /// <summary>
     /// The base of the host's forms. On load it calls InitializeVisually, InitializeText,
