@@ -55,6 +55,9 @@ namespace Syrofen.Water.PipeBreak.Tests
             groups.Delete(groups.Position);
             Assert.False(m_model.DataSet.Exists(id));
             Assert.Equal(2, groups.Count);
+            m_model.UndoManager.Undo();
+            Assert.Equal("Steel", m_model.DataSet.GetLabelForDomainElementID(id));
+            Assert.Equal(3, groups.Count);
         }
 
         [Fact]

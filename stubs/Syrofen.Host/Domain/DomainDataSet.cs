@@ -449,6 +449,42 @@ namespace Syrofen.Domain
             }
         }
 
+        /// <summary>
+        /// Removes the element; the action returned puts it back with the values it had.
+        /// </summary>
+        public Action RemoveElementRestorably(int aId)
+        {
+            ModelingElementType type = m_elementTypes[aId];
+            string alternativeTypeName = AlternativeTypeName(aId);
+            Scenario scenario = ScenarioOf(aId);
+            List<KeyValuePair<FieldType, object>> values = new List<KeyValuePair<FieldType, object>>();
+            foreach (FieldType fieldType in m_fieldTypes)
+            {
+                object value;
+                if (fieldType.TryGetValue(0, aId, out value))
+                {
+                    values.Add(new KeyValuePair<FieldType, object>(fieldType, value));
+                }
+            }
+            RemoveElement(aId);
+            return () =>
+            {
+                m_elementTypes[aId] = type;
+                if (alternativeTypeName != null)
+                {
+                    m_alternativeTypes[aId] = alternativeTypeName;
+                }
+                if (scenario != null)
+                {
+                    m_scenarios[aId] = scenario;
+                }
+                foreach (KeyValuePair<FieldType, object> value in values)
+                {
+                    value.Key.SetValue(0, aId, value.Value);
+                }
+            };
+        }
+
         public string AlternativeTypeName(int aAlternativeID)
         {
             string name;

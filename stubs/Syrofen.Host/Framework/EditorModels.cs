@@ -420,10 +420,24 @@ namespace Syrofen.Framework.Adapting
             return Added(id);
         }
 
+        /// <summary>
+        /// Deletes the element at the position as one undo step; its undo brings it back.
+        /// </summary>
         public void Delete(int aPosition)
         {
             int id = ElementIdAt(aPosition);
-            ((ElementManager)m_manager).Delete(id);
+            string label = TextManager.Current["DeleteElement", m_manager.ModelingElementField("Label").GetValue(id)];
+            Action restore = ((DomainDataSet)m_manager.DomainDataSet).RemoveElementRestorably(id);
+            if (m_undoManager != null)
+            {
+                m_undoManager.AddAction(new UndoableDoneAction(label, () =>
+                {
+                    restore();
+                    InitializeElementIds();
+                    OnItemsChanged(new ItemsChangedEventArgs(ItemChangeType.NewDataSet, new ArrayList()));
+                    Notify(ElementChangeType.Added, id);
+                }));
+            }
             InitializeElementIds();
             Position = Math.Min(aPosition, Count - 1);
             Notify(ElementChangeType.Deleted, id);

@@ -139,6 +139,27 @@ namespace Syrofen.Framework.Support
     }
 
     /// <summary>
+    /// An action already done whose undo is the given one.
+    /// </summary>
+    public class UndoableDoneAction : IUndoableAction
+    {
+        private readonly System.Action m_undo;
+
+        public UndoableDoneAction(string aLabel, System.Action aUndo)
+        {
+            Label = aLabel;
+            m_undo = aUndo;
+        }
+
+        public string Label { get; private set; }
+
+        public void Undo()
+        {
+            m_undo();
+        }
+    }
+
+    /// <summary>
     /// Writes a value of one element's field; undo writes the old value back.
     /// </summary>
     public class UndoableDomainFieldModifiedAction : UndoableActionBase
