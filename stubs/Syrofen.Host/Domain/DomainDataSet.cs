@@ -183,6 +183,11 @@ namespace Syrofen.Domain
             return new DomainDataSetType(m_domainDataSet) { Id = aDomainElementTypeID };
         }
 
+        public IDomainElementType DomainElementType(DomainElementType aDomainElementType)
+        {
+            return DomainElementType((int)aDomainElementType);
+        }
+
         public int Id { get; private set; }
 
         public FieldType FieldType(string aName)

@@ -10,9 +10,38 @@ namespace Syrofen.Domain
     /// <summary>
     /// The domain element types that the host names.
     /// </summary>
-    public static class DomainElementType
+    public enum DomainElementType
     {
-        public const int PipeBreakAlternative = (int)ModelingElementType.IdahoPipe;
+        IdahoPipe = ModelingElementType.IdahoPipe,
+        PipeBreakAlternative = IdahoPipe
+    }
+
+    public static class DomainDataSetLibrary
+    {
+        public static IDomainElementManager DomainElementManager(this IDomainDataSet aDomainDataSet, DomainElementType aDomainElementType)
+        {
+            return aDomainDataSet.DomainElementManager((int)aDomainElementType);
+        }
+    }
+
+    /// <summary>
+    /// A field every modeling element carries (ElementID, Label, Notes, GIS ids).
+    /// </summary>
+    public interface IModelingElementField : IField
+    {
+    }
+
+    /// <summary>
+    /// A field of a domain element kept per alternative of its alternative type.
+    /// </summary>
+    public interface IDomainElementField : IField
+    {
+        IDomainElementType AlternativeType { get; }
+    }
+
+    public interface IElementType
+    {
+        int Id { get; }
     }
 
     /// <summary>

@@ -452,7 +452,7 @@ namespace Syrofen.Framework.Adapting
             ChoiceDomainFieldDefinition choice = aFieldDefinition as ChoiceDomainFieldDefinition;
             if (choice != null && choice.ChoicesDelegate != null)
             {
-                foreach (Syrofen.Framework.Manager.DictionaryEntryEx entry in choice.ChoicesDelegate(choice, -1))
+                foreach (DictionaryEntryEx entry in choice.ChoicesDelegate(choice, -1))
                 {
                     if (Equals(entry.Value, aValue))
                     {

@@ -218,6 +218,26 @@ namespace Syrofen.Framework.Windows.Forms.Library
                 aDefaultResponse == DialogResult.No ? MessageBoxDefaultButton.Button2 : MessageBoxDefaultButton.Button1);
         }
 
+        public static void ShowInfo(IWin32Window aOwner, string aMessage, string aCaption)
+        {
+            if (Handler != null)
+            {
+                Handler(aMessage, aCaption);
+                return;
+            }
+            MessageBox.Show(aOwner, aMessage, aCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        public static void ShowWarning(IWin32Window aOwner, string aMessage, string aCaption)
+        {
+            if (Handler != null)
+            {
+                Handler(aMessage, aCaption);
+                return;
+            }
+            MessageBox.Show(aOwner, aMessage, aCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
         public static void ShowWarning(string aMessage, string aCaption)
         {
             if (Handler != null)

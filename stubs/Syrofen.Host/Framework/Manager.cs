@@ -5,15 +5,8 @@ using Syrofen.Domain;
 using Syrofen.Support.Support;
 using Syrofen.Support.Units;
 
-namespace Syrofen.Framework.Manager
+namespace Syrofen.Support.Support
 {
-    public enum ElementIdentifierFormat
-    {
-        Label,
-        ElementID,
-        ElementIDAndLabel
-    }
-
     public enum DictionaryEntryExStringType
     {
         None,
@@ -42,6 +35,16 @@ namespace Syrofen.Framework.Manager
         {
             return Key;
         }
+    }
+}
+
+namespace Syrofen.Framework.Manager
+{
+    public enum ElementIdentifierFormat
+    {
+        Label,
+        ElementID,
+        ElementIDAndLabel
     }
 
     /// <summary>

@@ -375,7 +375,7 @@ namespace Syrofen.ModelBuilder
 
         protected bool IsTableForPipes(IExternalTableLink aTableLink)
         {
-            return aTableLink.DomainElementTypeID == (int)ModelingElementType.IdahoPipe || aTableLink.TableDataType == HmEnumExternalTableLinkTypes.Pipe;
+            return aTableLink.DomainElementTypeID == (int)ModelingElementType.IdahoPipe || aTableLink.TableLinkType == HmEnumExternalTableLinkTypes.Pipe;
         }
 
         protected bool IsElementTypeFullyProcessed(IList aTableLinks, int aIndex)

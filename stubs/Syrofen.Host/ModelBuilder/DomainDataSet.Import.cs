@@ -112,10 +112,6 @@ namespace Syrofen.Domain
         public int Id { get; private set; }
     }
 
-    public class FieldCollection : List<IField>
-    {
-    }
-
     public interface IFieldType
     {
         string Name { get; }
@@ -136,6 +132,14 @@ namespace Syrofen.Domain
         public IFieldType CollectionFieldType(string aName)
         {
             return new FieldType(aName, FieldKind.CollectionItem, Name, FieldDataType.String, string.Empty, string.Empty);
+        }
+
+        /// <summary>
+        /// The element type an element id field refers to; the stand-in's fields have none.
+        /// </summary>
+        public object GetReferenceElementType()
+        {
+            return null;
         }
     }
 
@@ -223,6 +227,11 @@ namespace Syrofen.Domain.Utilities
             {
                 AddElement(new ModelingElement(aDomainDataSet, id), aKeyField);
             }
+        }
+
+        public void AddElement(IDomainElement aElement, IField aKeyField)
+        {
+            AddElement(aElement, aKeyField.Name);
         }
 
         public void AddElement(IDomainElement aElement, string aKeyField)

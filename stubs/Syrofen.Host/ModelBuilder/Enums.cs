@@ -33,13 +33,15 @@ namespace Syrofen.ModelBuilder
 
     /// <summary>
     /// The kind of elements a table holds. The geonetwork synchronizer keeps its keys under Parcel.
+    /// The stand-in's readers make no UnsupportedShape tables.
     /// </summary>
     public enum HmEnumExternalTableLinkTypes
     {
         Pipe,
         PIPE = Pipe,
         Junction,
-        Parcel
+        Parcel,
+        UnsupportedShape
     }
 
     /// <summary>

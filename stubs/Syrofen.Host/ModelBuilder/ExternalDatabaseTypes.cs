@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Syrofen.Calculations.Support.Graphing;
 using Syrofen.Framework.Support;
 using Syrofen.ModelBuilder.Conversion;
@@ -43,6 +44,7 @@ namespace Syrofen.ModelBuilder
     public interface IExternalDatabaseType : IDatabaseFieldValueAccessor, IDisposable
     {
         HmEnumExternalDatabaseTypes EnumID { get; set; }
+        int ID { get; }
         string Label { get; set; }
         string Extension { get; set; }
         string ConnectionString { get; set; }
@@ -57,6 +59,8 @@ namespace Syrofen.ModelBuilder
         IList<string> TableNames(string aDataSource);
         IList<string> ColumnNames(string aDataSource, string aTableName);
         void OpenTable(string aDataSource, string aTableName, string aWhereClause);
+        DataView GetDataView(string aDataSource, string aTableName, string aWhereClause);
+        bool BrowseForDataSource(IExternalDatabaseLink aLink, bool aIsExport);
 
         /// <summary>
         /// The line of a row of the open table, or null.
@@ -87,6 +91,11 @@ namespace Syrofen.ModelBuilder
 
         public HmEnumExternalDatabaseTypes EnumID { get; set; }
         public string Label { get; set; }
+
+        public int ID
+        {
+            get { return (int)EnumID; }
+        }
         public string Extension { get; set; }
         public string ConnectionString { get; set; }
 
@@ -156,6 +165,44 @@ namespace Syrofen.ModelBuilder
                 m_view.RowFilter = aWhereClause;
             }
             m_position = -1;
+        }
+
+        /// <summary>
+        /// Opens the table and gives its rows.
+        /// </summary>
+        public DataView GetDataView(string aDataSource, string aTableName, string aWhereClause)
+        {
+            OpenTable(aDataSource, aTableName, aWhereClause);
+            return m_view;
+        }
+
+        /// <summary>
+        /// Asks for the source, a file of the type's patterns or the folder of a multi-file
+        /// type, and sets it on the link; false when the user cancels.
+        /// </summary>
+        public virtual bool BrowseForDataSource(IExternalDatabaseLink aLink, bool aIsExport)
+        {
+            string source = null;
+            if (IsMultiFile)
+            {
+                using (FolderBrowserDialog dialog = new FolderBrowserDialog { SelectedPath = aLink.ExternalDataSource })
+                {
+                    source = dialog.ShowDialog() == DialogResult.OK ? dialog.SelectedPath : null;
+                }
+            }
+            else
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog { Filter = Label + " (" + FileFilter + ")|" + FileFilter, CheckFileExists = true })
+                {
+                    source = dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
+                }
+            }
+            if (source == null)
+            {
+                return false;
+            }
+            aLink.ExternalDataSource = source;
+            return true;
         }
 
         public GeometryPolyline LineOf(int aRowIndex)

@@ -1,6 +1,5 @@
 // Stand-in host: the least the import's form model opens: the progress window, the status window
-// of a run, the yes/no-to-all question, the message question handler and the help handle. The
-// import wizard's windows (issue 7) may dress them.
+// of a run, the yes/no-to-all question, the message question handler and the help handle.
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -110,6 +109,7 @@ namespace Syrofen.Framework.Windows.Forms.Forms
             Controls.Add(lines);
             Controls.Add(ok);
             AcceptButton = ok;
+            ActiveControl = ok;
         }
 
         public StatusManager StatusManager { get; private set; }

@@ -1,7 +1,8 @@
-// Stand-in host: small libraries the model builder uses: field name comparison, backup files,
+// Stand-in host: small libraries the model builder uses: field name comparison, whole numbers, backup files,
 // file access, and the exception of a sync that can't start.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Syrofen.Support.Support
 {
@@ -22,6 +23,17 @@ namespace Syrofen.Support.Support
 
 namespace Syrofen.Support.Library
 {
+    public static class StringLibrary
+    {
+        /// <summary>
+        /// Whether the text is digits only (no sign, no blank).
+        /// </summary>
+        public static bool IsWholeNumber(string aText)
+        {
+            return !string.IsNullOrEmpty(aText) && aText.Length < 10 && aText.All(char.IsDigit);
+        }
+    }
+
     public static class FileLibrary
     {
         /// <summary>

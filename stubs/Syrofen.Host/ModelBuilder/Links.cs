@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,9 +12,11 @@ using Syrofen.Domain;
 using Syrofen.Framework.Security;
 using Syrofen.Framework.Support;
 using Syrofen.Mapping;
+using Syrofen.ModelBuilder.Domain;
 using Syrofen.ModelBuilder.Support;
 using Syrofen.Support.Storage;
 using Syrofen.Support.Support;
+using Syrofen.Support.Units;
 
 namespace Syrofen.Framework.Support
 {
@@ -29,11 +32,14 @@ namespace Syrofen.Framework.Support
 namespace Syrofen.Mapping
 {
     /// <summary>
-    /// How a sync treats topology: whether a missing end node is created.
+    /// How a sync treats topology: whether a missing end node is created, whether ends are
+    /// connected by place, and the unit of coordinates.
     /// </summary>
     public class HmSpatialOptions
     {
         public bool ShouldCreateMissingTopologyNode { get; set; }
+        public bool ShouldEstablishConnectivitySpatially { get; set; }
+        public Unit CoordinateUnit { get; set; }
     }
 }
 
@@ -58,6 +64,35 @@ namespace Syrofen.ModelBuilder
         public bool DeleteElements { get; set; }
         public bool RecreateDeletedGISIDs { get; set; }
         public bool CascadeUpdatesOnOneToManyMappings { get; set; }
+        public bool CreateReferenceElementsAutomatically { get; set; }
+        public bool PromptBeforeAddingElements { get; set; }
+        public bool PromptBeforeDeletingElements { get; set; }
+        public bool PromptBeforeUpdatingElements { get; set; }
+        public bool PromptBeforeAddingComponents { get; set; }
+
+        /// <summary>
+        /// Where incoming data goes; the stand-in writes the scenario active during the sync.
+        /// </summary>
+        public TargetScenarioOnSyncIn TargetScenarioOnSyncIn { get; set; }
+    }
+
+    public enum TargetScenarioOnSyncIn
+    {
+        BaseScenario
+    }
+
+    /// <summary>
+    /// Whether a table holds one record an element or rows of a collection field.
+    /// </summary>
+    public enum TableDataType
+    {
+        Simple,
+        Collection
+    }
+
+    public enum ManagerType
+    {
+        Default
     }
 
     /// <summary>
@@ -67,6 +102,12 @@ namespace Syrofen.ModelBuilder
     {
         public string StartField { get; set; }
         public string StopField { get; set; }
+
+        /// <summary>
+        /// The collection field a collection table fills, and its name properties.
+        /// </summary>
+        public IField CollectionField { get; set; }
+        public FieldNameProperties CollectionFieldProperties { get; set; }
     }
 
     public static class HmExternalDatabaseLibrary
@@ -76,23 +117,72 @@ namespace Syrofen.ModelBuilder
         /// </summary>
         public static bool IsNoneField(string aFieldName)
         {
-            return string.IsNullOrEmpty(aFieldName) || aFieldName == TextManager.Current["noneWithBrackets"];
+            return string.IsNullOrEmpty(aFieldName) || aFieldName == NoneField;
+        }
+
+        public static string NoneField
+        {
+            get { return TextManager.Current["noneWithBrackets"]; }
         }
     }
 
     /// <summary>
-    /// A source column mapped to a model field.
+    /// A source column mapped to a model field (the attribute; none when blank), read in a unit.
     /// </summary>
     public class HmExternalFieldLink
     {
+        private IField m_attribute;
+
         public HmExternalFieldLink()
         {
+            UseValueDirectly = true;
         }
 
-        public HmExternalFieldLink(string aExternalFieldName, string aDomainFieldName)
+        public HmExternalFieldLink(string aExternalFieldName, string aDomainFieldName) : this()
         {
             ExternalFieldName = aExternalFieldName;
             DomainFieldName = aDomainFieldName;
+        }
+
+        /// <summary>
+        /// The source column (ExternalFieldName).
+        /// </summary>
+        public string Field
+        {
+            get { return ExternalFieldName; }
+            set { ExternalFieldName = value; }
+        }
+
+        /// <summary>
+        /// The model field; setting it maps the column to the field's name (blank for none).
+        /// </summary>
+        public IField Attribute
+        {
+            get { return m_attribute; }
+            set
+            {
+                m_attribute = value;
+                DomainFieldName = value == null ? string.Empty : value.Name;
+            }
+        }
+
+        public int AttributeID
+        {
+            get { return m_attribute == null ? 0 : m_attribute.Id; }
+        }
+
+        public FieldNameProperties FieldNameProperties { get; set; }
+
+        /// <summary>
+        /// Whether an element id column holds the id itself rather than the element's key.
+        /// </summary>
+        public bool UseValueDirectly { get; set; }
+
+        public Unit Unit { get; set; }
+
+        public string UnitString
+        {
+            get { return Unit == null ? string.Empty : Unit.Label; }
         }
 
         public string ExternalFieldName { get; set; }
@@ -113,11 +203,17 @@ namespace Syrofen.ModelBuilder
     public interface IExternalTableLink
     {
         string TableName { get; set; }
+        string Label { get; }
         bool Selected { get; set; }
+        bool IsSelected { get; set; }
+        bool IsValid { get; }
         string KeyField { get; set; }
-        string InternalKeyField { get; set; }
+        IField InternalKeyField { get; set; }
         int DomainElementTypeID { get; set; }
-        HmEnumExternalTableLinkTypes TableDataType { get; set; }
+        int ElementType { get; set; }
+        HmEnumExternalTableLinkTypes TableLinkType { get; set; }
+        TableDataType TableDataType { get; set; }
+        ManagerType ManagerType { get; }
         bool UseWhereClause { get; set; }
         string WhereClause { get; set; }
         ArrayList ExternalFieldLinks { get; }
@@ -127,6 +223,10 @@ namespace Syrofen.ModelBuilder
         /// Whether the source's lines are read as the records' geometry.
         /// </summary>
         bool HasGeometry { get; }
+
+        bool IsNoneElementType();
+        bool IsLinkTableType();
+        void FixUpFieldLinkAttributes(IDomainDataSet aDomainDataSet, string aInternalKeyField);
     }
 
     /// <summary>
@@ -142,17 +242,96 @@ namespace Syrofen.ModelBuilder
         {
             WhereClause = string.Empty;
             KeyField = string.Empty;
-            InternalKeyField = "Label";
             DomainElementTypeID = (int)ModelingElementType.IdahoPipe;
-            TableDataType = HmEnumExternalTableLinkTypes.Pipe;
+            TableLinkType = HmEnumExternalTableLinkTypes.Pipe;
         }
 
         public string TableName { get; set; }
         public bool Selected { get; set; }
         public string KeyField { get; set; }
-        public string InternalKeyField { get; set; }
+        public IField InternalKeyField { get; set; }
         public int DomainElementTypeID { get; set; }
-        public HmEnumExternalTableLinkTypes TableDataType { get; set; }
+        public HmEnumExternalTableLinkTypes TableLinkType { get; set; }
+        public TableDataType TableDataType { get; set; }
+
+        public ManagerType ManagerType
+        {
+            get { return ManagerType.Default; }
+        }
+
+        public string Label
+        {
+            get { return TableName; }
+        }
+
+        public bool IsSelected
+        {
+            get { return Selected; }
+            set { Selected = value; }
+        }
+
+        public bool IsValid
+        {
+            get { return !string.IsNullOrEmpty(TableName); }
+        }
+
+        public int ElementType
+        {
+            get { return DomainElementTypeID; }
+            set { DomainElementTypeID = value; }
+        }
+
+        public bool IsNoneElementType()
+        {
+            return DomainElementTypeID == 0;
+        }
+
+        /// <summary>
+        /// Every table of the stand-in holds links (pipes).
+        /// </summary>
+        public bool IsLinkTableType()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Notes each field link's model field, label and data type; a field the model lacks is
+        /// left for the synchronizer to report. The internal key becomes the model field named.
+        /// </summary>
+        public void FixUpFieldLinkAttributes(IDomainDataSet aDomainDataSet, string aInternalKeyField)
+        {
+            if (aDomainDataSet == null)
+            {
+                return;
+            }
+            foreach (HmExternalFieldLink fieldLink in m_externalFieldLinks)
+            {
+                IField field = HmExternalDatabaseLibrary.IsNoneField(fieldLink.DomainFieldName) ? null : ModelField(aDomainDataSet, fieldLink.DomainFieldName);
+                if (field != null)
+                {
+                    fieldLink.Attribute = field;
+                    fieldLink.FieldNameProperties = HmModelBuilderDomainLibrary.NewFieldPropertiesObject(field, null);
+                    fieldLink.DomainFieldLabel = field.Label;
+                    fieldLink.DomainFieldDataType = field.FieldDataType;
+                }
+            }
+            if (!string.IsNullOrEmpty(aInternalKeyField))
+            {
+                InternalKeyField = ModelField(aDomainDataSet, aInternalKeyField) ?? InternalKeyField;
+            }
+        }
+
+        private IField ModelField(IDomainDataSet aDomainDataSet, string aName)
+        {
+            try
+            {
+                return aDomainDataSet.DomainElementManager(DomainElementTypeID).DomainElementField(aName, null);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
         public bool UseWhereClause { get; set; }
         public string WhereClause { get; set; }
 
@@ -232,9 +411,20 @@ namespace Syrofen.ModelBuilder
         bool ShouldCreateSelectionSetWithModified { get; set; }
         HmSyncOptions SyncOptions { get; }
         HmSpatialOptions SpatialOptions { get; }
+
+        /// <summary>
+        /// What the last browse for a source chose, if the type keeps anything.
+        /// </summary>
+        object FileProxyObject { get; set; }
+
         ArrayList ExternalTableLinks { get; }
         ArrayList ExternalTableLinksSelected { get; }
         IList GetGroupedExternalTableLinksSelected();
+
+        /// <summary>
+        /// The rows of a table of the source, filtered by its WHERE clause when that is used.
+        /// </summary>
+        DataView GetDataView(IExternalTableLink aTableLink);
         FixupResult FixUpTableLinks(StatusManager aStatusManager, ConnectionOperation aOperation);
         void FixUpFieldLinkAttributes(IDomainDataSet aDomainDataSet);
         IDataSynchronizer GetSynchronizer(SyncDirection aSyncDirection);
@@ -273,6 +463,7 @@ namespace Syrofen.ModelBuilder
         public HmEnumForgeOperation ForgeOperation { get; set; }
         public bool ShouldCreateSelectionSetWithAdded { get; set; }
         public bool ShouldCreateSelectionSetWithModified { get; set; }
+        public object FileProxyObject { get; set; }
 
         /// <summary>
         /// The source type. The library hands its types in an ArrayList, so any object that is
@@ -328,6 +519,11 @@ namespace Syrofen.ModelBuilder
             return ExternalTableLinksSelected.Cast<IExternalTableLink>().OrderBy(t => t.DomainElementTypeID).ToList();
         }
 
+        public DataView GetDataView(IExternalTableLink aTableLink)
+        {
+            return m_externalDatabaseType.GetDataView(ExternalDataSource, aTableLink.TableName, aTableLink.UseWhereClause ? aTableLink.WhereClause : null);
+        }
+
         public IDataSynchronizer GetSynchronizer(SyncDirection aSyncDirection)
         {
             SyncDirection = aSyncDirection;
@@ -363,7 +559,7 @@ namespace Syrofen.ModelBuilder
                     tableLink.Selected = false;
                     continue;
                 }
-                tableLink.InternalKeyField = SyncOptions.InternalKeyField;
+                tableLink.FixUpFieldLinkAttributes(DomainDataSet, SyncOptions.InternalKeyField);
                 IList<string> columns = m_externalDatabaseType.ColumnNames(ExternalDataSource, tableLink.TableName);
                 if (!columns.Any(c => SupportLibrary.FieldNamesEqual(c, tableLink.KeyField)))
                 {
@@ -382,24 +578,7 @@ namespace Syrofen.ModelBuilder
         {
             foreach (IExternalTableLink tableLink in m_externalTableLinks)
             {
-                foreach (HmExternalFieldLink fieldLink in tableLink.ExternalFieldLinks)
-                {
-                    if (HmExternalDatabaseLibrary.IsNoneField(fieldLink.DomainFieldName))
-                    {
-                        continue;
-                    }
-                    IField field;
-                    try
-                    {
-                        field = aDomainDataSet.DomainElementManager(tableLink.DomainElementTypeID).DomainElementField(fieldLink.DomainFieldName, null);
-                    }
-                    catch (ArgumentException)
-                    {
-                        continue;
-                    }
-                    fieldLink.DomainFieldLabel = field.Label;
-                    fieldLink.DomainFieldDataType = field.FieldDataType;
-                }
+                tableLink.FixUpFieldLinkAttributes(aDomainDataSet, SyncOptions.InternalKeyField);
             }
         }
 
@@ -424,6 +603,25 @@ namespace Syrofen.ModelBuilder
                     IExternalTableLink tableLink = NewExternalTableLinkByName(m_externalDatabaseType.GetType().Name);
                     tableLink.TableName = tableName;
                     m_externalTableLinks.Add(tableLink);
+                }
+            }
+            AddColumnFieldLinks();
+        }
+
+        /// <summary>
+        /// A field link mapped to none for each column of a table that no field link reads.
+        /// </summary>
+        private void AddColumnFieldLinks()
+        {
+            bool exists = m_externalDatabaseType != null && (m_externalDatabaseType.IsMultiFile ? Directory.Exists(m_externalDataSource) : File.Exists(m_externalDataSource));
+            foreach (IExternalTableLink tableLink in exists ? m_externalTableLinks : new ArrayList())
+            {
+                foreach (string column in m_externalDatabaseType.ColumnNames(m_externalDataSource, tableLink.TableName))
+                {
+                    if (!tableLink.ExternalFieldLinks.Cast<HmExternalFieldLink>().Any(f => f.ExternalFieldName == column))
+                    {
+                        tableLink.ExternalFieldLinks.Add(new HmExternalFieldLink(column, string.Empty));
+                    }
                 }
             }
         }
@@ -483,14 +681,13 @@ namespace Syrofen.ModelBuilder
                 aStream.WriteAttribute("TableName", tableLink.TableName);
                 aStream.WriteAttribute("Selected", tableLink.Selected);
                 aStream.WriteAttribute("KeyField", tableLink.KeyField);
-                aStream.WriteAttribute("InternalKeyField", tableLink.InternalKeyField);
                 aStream.WriteAttribute("ElementTypeID", tableLink.DomainElementTypeID);
-                aStream.WriteAttribute("TableDataType", tableLink.TableDataType);
+                aStream.WriteAttribute("TableDataType", tableLink.TableLinkType);
                 aStream.WriteAttribute("UseWhereClause", tableLink.UseWhereClause);
                 aStream.WriteAttribute("WhereClause", tableLink.WhereClause);
                 aStream.WriteAttribute("StartField", tableLink.ElementTypeDefinition.StartField);
                 aStream.WriteAttribute("StopField", tableLink.ElementTypeDefinition.StopField);
-                foreach (HmExternalFieldLink fieldLink in tableLink.ExternalFieldLinks)
+                foreach (HmExternalFieldLink fieldLink in tableLink.ExternalFieldLinks.Cast<HmExternalFieldLink>().Where(f => !HmExternalDatabaseLibrary.IsNoneField(f.DomainFieldName)))
                 {
                     aStream.WriteStartElement("FieldLink");
                     aStream.WriteAttribute("ExternalField", fieldLink.ExternalFieldName);
@@ -538,9 +735,8 @@ namespace Syrofen.ModelBuilder
                 tableLink.TableName = tableElement.GetAttribute("TableName");
                 tableLink.Selected = bool.Parse(tableElement.GetAttribute("Selected"));
                 tableLink.KeyField = tableElement.GetAttribute("KeyField");
-                tableLink.InternalKeyField = tableElement.GetAttribute("InternalKeyField");
                 tableLink.DomainElementTypeID = int.Parse(tableElement.GetAttribute("ElementTypeID"));
-                tableLink.TableDataType = (HmEnumExternalTableLinkTypes)Enum.Parse(typeof(HmEnumExternalTableLinkTypes), tableElement.GetAttribute("TableDataType"));
+                tableLink.TableLinkType = (HmEnumExternalTableLinkTypes)Enum.Parse(typeof(HmEnumExternalTableLinkTypes), tableElement.GetAttribute("TableDataType"));
                 tableLink.UseWhereClause = bool.Parse(tableElement.GetAttribute("UseWhereClause"));
                 tableLink.WhereClause = tableElement.GetAttribute("WhereClause");
                 tableLink.ElementTypeDefinition.StartField = tableElement.GetAttribute("StartField");
@@ -551,6 +747,7 @@ namespace Syrofen.ModelBuilder
                 }
                 m_externalTableLinks.Add(tableLink);
             }
+            AddColumnFieldLinks();
         }
 
         #endregion

@@ -1,11 +1,14 @@
 // Stand-in host: the wizard form and page models, the attribute choice model, the model
-// builder's element type library, and the undoable change of the current scenario.
+// builder's element type and field library with the table type records, and the undoable change
+// of the current scenario.
 using System;
 using System.Collections;
 using System.Linq;
 using Syrofen.Domain;
 using Syrofen.Framework.Application;
 using Syrofen.Mapping.Support;
+using Syrofen.ModelBuilder.Forms;
+using Syrofen.Support.Support;
 
 namespace Syrofen.Framework.Windows.Forms.Application
 {
@@ -98,6 +101,57 @@ namespace Syrofen.ModelBuilder.Domain
         Link
     }
 
+    /// <summary>
+    /// What names a model field: its name.
+    /// </summary>
+    public class FieldNameProperties
+    {
+        public FieldNameProperties(string aFieldName)
+        {
+            FieldName = aFieldName;
+        }
+
+        public string FieldName { get; private set; }
+    }
+
+    /// <summary>
+    /// A kind of table: the element type its records go to and how they are laid out.
+    /// </summary>
+    public abstract class TableTypeRecordBase
+    {
+        protected TableTypeRecordBase(int aElementType, TableDataType aTableDataType)
+        {
+            ElementType = aElementType;
+            TableDataType = aTableDataType;
+        }
+
+        public int ElementType { get; private set; }
+        public TableDataType TableDataType { get; private set; }
+    }
+
+    /// <summary>
+    /// A table of one record an element of a domain element type.
+    /// </summary>
+    public class DomainTableTypeRecord : TableTypeRecordBase
+    {
+        public DomainTableTypeRecord(int aElementType) : base(aElementType, TableDataType.Simple)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A table of rows of an element type's collection field.
+    /// </summary>
+    public class CollectionTableTypeRecord : TableTypeRecordBase
+    {
+        public CollectionTableTypeRecord(int aElementType, IField aCollectionField) : base(aElementType, TableDataType.Collection)
+        {
+            CollectionField = aCollectionField;
+        }
+
+        public IField CollectionField { get; private set; }
+    }
+
     public static class HmModelBuilderDomainLibrary
     {
         /// <summary>
@@ -127,6 +181,39 @@ namespace Syrofen.ModelBuilder.Domain
         public static bool IsLinkDomainType(IDomainDataSet aDomainDataSet, int aElementType)
         {
             return ShapeTypeOf(aElementType) == DomainElementShapeType.Link;
+        }
+
+        public static FieldNameProperties NewFieldPropertiesObject(IField aField, FieldNameProperties aCollectionFieldProperties)
+        {
+            return new FieldNameProperties(aField.Name);
+        }
+
+        /// <summary>
+        /// The field named by the properties; none for no properties or a field the manager lacks.
+        /// </summary>
+        public static IField GetField(IModelingElementManager aManager, FieldNameProperties aFieldProperties)
+        {
+            try
+            {
+                return aFieldProperties == null ? new HmNoneField() : ((IDomainElementManager)aManager).DomainElementField(aFieldProperties.FieldName, null);
+            }
+            catch (ArgumentException)
+            {
+                return new HmNoneField();
+            }
+        }
+
+        /// <summary>
+        /// Values are not converted here, so no field has a unit to choose.
+        /// </summary>
+        public static bool FieldHasRealUnit(IField aField)
+        {
+            return false;
+        }
+
+        public static ArrayList GetAvailableUnits(IField aField)
+        {
+            return new ArrayList();
         }
     }
 }

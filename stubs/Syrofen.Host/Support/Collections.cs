@@ -201,7 +201,25 @@ namespace Syrofen.Support.Support
         GenericFieldDataTypeCollection,
         ElementID,
         StringNoEmptyString,
-        DomainElementReference
+        DomainElementReference,
+        UInt32,
+        ModelingElementID,
+        DomainElementID,
+        GeoCoordinateCollection,
+        SInt32 = Integer
+    }
+
+    /// <summary>
+    /// Fields, in the order added.
+    /// </summary>
+    public class FieldCollection : List<IField>
+    {
+        public FieldCollection Clone()
+        {
+            FieldCollection fields = new FieldCollection();
+            fields.AddRange(this);
+            return fields;
+        }
     }
 
     /// <summary>

@@ -4,11 +4,29 @@ using System.Globalization;
 
 namespace Syrofen.Support.Units
 {
-    public enum Unit
+    /// <summary>
+    /// A unit: its label and the index the conversion manager keeps it by.
+    /// </summary>
+    public class Unit
     {
-        None,
-        UnitlessUnit,
-        UnitlessPercent
+        public static readonly Unit None = new Unit(string.Empty, UnitConversionManager.UnitIndex.fldUnitless);
+        public static readonly Unit UnitlessUnit = new Unit(string.Empty, UnitConversionManager.UnitIndex.fldUnitless);
+        public static readonly Unit UnitlessPercent = new Unit("%", UnitConversionManager.UnitIndex.fldUnitless);
+        public static readonly Unit Feet = new Unit("ft", UnitConversionManager.UnitIndex.FEET);
+
+        private Unit(string aLabel, UnitConversionManager.UnitIndex aIndex)
+        {
+            Label = aLabel;
+            Index = aIndex;
+        }
+
+        public string Label { get; private set; }
+        public UnitConversionManager.UnitIndex Index { get; private set; }
+
+        public override string ToString()
+        {
+            return Label;
+        }
     }
 
     /// <summary>
