@@ -15,6 +15,7 @@ using Syrofen.Mapping.Support;
 using Syrofen.ModelBuilder;
 using Syrofen.ModelBuilder.Support;
 using Syrofen.Water.PipeBreak.Application.Import;
+using Syrofen.Water.PipeBreak.Forms.Import;
 using Syrofen.Water.PipeBreak.Library.Import;
 using Syrofen.Water.PipeBreak.Support.Import;
 using Xunit;
@@ -128,6 +129,41 @@ namespace Syrofen.Water.PipeBreak.Tests
             Assert.Equal(6, Value("PipeBreak_Breaks", 101, TestModel.FuturePipeBreak));
             Assert.Equal(TestModel.FutureScenario, m_model.DataSet.ActiveScenarioID);
             Assert.Equal(0, m_model.UndoManager.Count);
+        }
+
+        /// <summary>
+        /// The wizard form walked as a user would: Next, Next, Finish on a source whose key and
+        /// breaks columns are mapped; the status window it shows is closed once it is up.
+        /// </summary>
+        [Fact]
+        public void WizardFormImportsIntoTheAnalysisOnFinish()
+        {
+            PipeBreakWizardFormModel model = Wizard();
+            IExternalDatabaseLink link = model.ExternalDatabaseLink;
+            link.ExternalDataSource = Write("Wizard.csv", "Label,Breaks", "P-1,17", "P-2,18");
+            IExternalTableLink table = (IExternalTableLink)link.ExternalTableLinks[0];
+            table.Selected = true;
+            table.KeyField = "Label";
+            table.ExternalFieldLinks.Cast<HmExternalFieldLink>().Single(f => f.ExternalFieldName == "Breaks").DomainFieldName = "PipeBreak_Breaks";
+            EventHandler close = (s, e) => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+            System.Windows.Forms.Application.Idle += close;
+            try
+            {
+                using (PipeBreakWizardForm form = new PipeBreakWizardForm(model, TestModel.Analysis))
+                {
+                    form.Show();
+                    foreach (string button in new[] { "buttonNext", "buttonNext", "buttonFinish" })
+                    {
+                        ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+                    }
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                }
+            }
+            finally
+            {
+                System.Windows.Forms.Application.Idle -= close;
+            }
+            Assert.Equal(new object[] { 17, 18, 1 }, new[] { Value("PipeBreak_Breaks", 101), Value("PipeBreak_Breaks", 102), Value("PipeBreak_Breaks", 103) });
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace PipeBreakHost
             FileName = aFileName;
             ApplicationModel = new HostApplicationModel();
             ApplicationModel.Description.LocalUserSettingsDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "PipeBreakHost");
-            Project = new DomainProject(ApplicationModel, DataSet, Path.GetFileNameWithoutExtension(aFileName));
+            Project = new DomainProject(ApplicationModel, DataSet, Path.GetFileNameWithoutExtension(aFileName)) { FullPath = Path.GetFullPath(aFileName) };
             FeatureManager = new FeatureManager();
             ArcGisHelper = aArcGis ? new SyrofenArcGisHelper() : null;
         }

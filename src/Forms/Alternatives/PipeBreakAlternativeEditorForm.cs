@@ -7,9 +7,12 @@ using Syrofen.Framework.Windows.Forms;
 using Syrofen.Framework.Windows.Forms.Components;
 using Syrofen.Framework.Windows.Forms.Forms;
 using Syrofen.Framework.Windows.Forms.Grid.Components;
+using Syrofen.Framework.Windows.Forms.Library;
 using Syrofen.Framework.Windows.Forms.Support;
 using Syrofen.Support.Support;
 using Syrofen.Water.PipeBreak.Application.Alternatives;
+using Syrofen.Water.PipeBreak.Application.Import;
+using Syrofen.Water.PipeBreak.Forms.Import;
 
 namespace Syrofen.Water.PipeBreak.Forms.Alternatives
 {
@@ -35,7 +38,7 @@ namespace Syrofen.Water.PipeBreak.Forms.Alternatives
          fieldDefinitionControlSystemHistory = new FieldDefinitionControl { Dock = DockStyle.Top, Name = "fieldDefinitionControlSystemHistory", LabelWidthPercent = 40, UnitWidth = 30 };
          flexGridControlPipes = new FlexGridControl { Dock = DockStyle.Fill, Name = "flexGridControlPipes" };
          panelButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, Name = "panelButtons" };
-         foreach (string tag in new[] { "EditPipeBreakGroup", "Report", "ZoomTo", "Close" })
+         foreach (string tag in new[] { "EditPipeBreakGroup", "Import", "Report", "ZoomTo", "Close" })
          {
             Button button = new Button { Tag = tag, Name = "button" + tag, AutoSize = true };
             button.Click += button_Click;
@@ -97,6 +100,9 @@ namespace Syrofen.Water.PipeBreak.Forms.Alternatives
                IFieldDefinition groupField = table.FieldDefinitionNamed("PipeBreak_PipeBreakGroupID");
                ((CommandItem)groupField.ExtraEditCommands[0]).Command.Execute();
                break;
+            case "Import":
+               Import();
+               break;
             case "Report":
                PipeBreakAlternativeEditorFormModel.ShowReport((text, font) => TextRenderer.MeasureText(text, font));
                break;
@@ -109,6 +115,21 @@ namespace Syrofen.Water.PipeBreak.Forms.Alternatives
             default:
                break;
          }
+      }
+
+      /// <summary>
+      /// Imports pipe break data into this alternative with the wizard, then shows it.
+      /// </summary>
+      private void Import()
+      {
+         PipeBreakWizardFormModel wizardFormModel = PipeBreakAlternativeEditorFormModel.NewPipeBreakWizardFormModel();
+         using (PipeBreakWizardForm wizardForm = new PipeBreakWizardForm(wizardFormModel, 0))
+         {
+            FormLibrary.ShowDialog(wizardForm, this, true);
+         }
+         wizardFormModel.Dispose();
+         fieldDefinitionControlSystemHistory.RefreshControls();
+         flexGridControlPipes.FullRefresh();
       }
 
       #endregion

@@ -11,6 +11,8 @@ using Syrofen.Framework.Windows.Forms.Library;
 using Syrofen.Framework.Windows.Forms.Support;
 using Syrofen.Support.Support;
 using Syrofen.Water.PipeBreak.Application.Components;
+using Syrofen.Water.PipeBreak.Application.Import;
+using Syrofen.Water.PipeBreak.Forms.Import;
 
 namespace Syrofen.Water.PipeBreak.Forms.Components
 {
@@ -64,7 +66,7 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
          flexGridControlGroups = new FlexGridControl { Dock = DockStyle.Top, Height = 110, Name = "flexGridControlGroups" };
          flexGridControlPipes = new FlexGridControl { Dock = DockStyle.Fill, Name = "flexGridControlPipes" };
          panelButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, Name = "panelButtons" };
-         foreach (string tag in new[] { "Validate", "Compute", "BatchCompute", "PipeBreakGroups", "ZoomTo", "Close" })
+         foreach (string tag in new[] { "Validate", "Compute", "BatchCompute", "PipeBreakGroups", "Import", "ZoomTo", "Close" })
          {
             Button button = new Button { Tag = tag, Name = "button" + tag, AutoSize = true };
             button.Click += button_Click;
@@ -216,6 +218,9 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
             case "PipeBreakGroups":
                PipeBreakAnalysisEditorFormModel.OpenPipeGroupEditor(this);
                break;
+            case "Import":
+               Import();
+               break;
             case "ZoomTo":
                PipeBreakAnalysisEditorFormModel.ZoomToElement();
                break;
@@ -243,6 +248,27 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
             AnimationFormManager.Current.StopAnimation();
             PipeBreakAnalysisEditorFormModel.ResetActiveScenario();
          }
+         RefreshBoundControls(this, EventArgs.Empty);
+      }
+
+      /// <summary>
+      /// Imports pipe break data into the analysis's representative scenario with the wizard,
+      /// then shows it; an analysis without one is warned of.
+      /// </summary>
+      private void Import()
+      {
+         if (!PipeBreakAnalysisEditorFormModel.CanImport())
+         {
+            MessageBoxLibrary.ShowWarning(this, TextManager.Current["PipeBreakImportNeedsRepresentativeScenario"], Text);
+            return;
+         }
+         PipeBreakWizardFormModel wizardFormModel = PipeBreakAnalysisEditorFormModel.NewPipeBreakWizardFormModel();
+         using (PipeBreakWizardForm wizardForm = new PipeBreakWizardForm(wizardFormModel, PipeBreakAnalysisEditorFormModel.PipeBreakListViewModel.ElementId))
+         {
+            FormLibrary.ShowDialog(wizardForm, this, true);
+         }
+         wizardFormModel.Dispose();
+         flexGridControlPipes.FullRefresh();
          RefreshBoundControls(this, EventArgs.Empty);
       }
 

@@ -78,8 +78,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 			//register the item(s) to be deserialized
 			algimgr.Register(ExternalDBConnectionManager);
-			// These values are the defaults used when the file holds no import settings; only
-			// TableFormat is copied back to the statics below.
+			// These values are the defaults used when the file holds no import settings; they are
+			// copied back to the statics below.
 			var storageElement = new PipeBreakImportSettingsElement(0, true, true, 10, false);
 			algimgr.Register(storageElement);
 
@@ -101,9 +101,13 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			finally
 			{
 				Cursor.Current = Cursors.Default;
-				// This runs in finally, so TableFormat is set from the element even after a failed
-				// read, in which case it holds the default 0.
+				// This runs in finally, so the options are set from the element even after a failed
+				// read, in which case it holds the defaults.
 				TableFormat = storageElement.TableFormat;
+				UseNotifications = storageElement.UseNotifications;
+				ForCustomBreakCount = storageElement.UseCustomBreakCount;
+				BreakCount = storageElement.BreakCount;
+				ForAllBreaks = storageElement.UseAllBreaks;
 			}
 		}
 
