@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PipeBreakHost;
 using Syrofen.Framework.Application;
+using Syrofen.Framework.Support;
 using Syrofen.Framework.Windows.Forms.Components;
 using Syrofen.Framework.Windows.Forms.Grid.Components;
 using Syrofen.Framework.Windows.Forms.Library;
@@ -71,6 +72,27 @@ namespace Syrofen.Water.PipeBreak.Tests
 
             m_mainForm.HostSession.Save();
             Assert.Contains("label=\"Pipe Break Group - 1\"", File.ReadAllText(m_fileName));
+        }
+
+        [Fact]
+        public void FieldBoxWritesOnlyWhatTheUserTyped()
+        {
+            Find<Button>(m_mainForm.OpenAnalysisEditor(), "buttonPipeBreakGroups").PerformClick();
+            PipeBreakGroupEditorForm groupForm = System.Windows.Forms.Application.OpenForms.OfType<PipeBreakGroupEditorForm>().Single();
+            TextBox history = (TextBox)Find<FieldDefinitionControl>(groupForm, "fieldDefinitionControlGroupHistoryLength").InputControl;
+            Control groups = Find<ListViewControlEx>(groupForm, "listViewControlPipeBreakGroup").ListView;
+            UndoManager undoManager = m_mainForm.HostSession.Project.UndoManager;
+            int count = undoManager.Count;
+
+            groupForm.ActiveControl = history;
+            groupForm.ActiveControl = groups;
+            Assert.Equal(count, undoManager.Count);
+
+            groupForm.ActiveControl = history;
+            history.Text = "12.5";
+            groupForm.ActiveControl = groups;
+            Assert.Equal(count + 1, undoManager.Count);
+            Assert.Equal("12.50", history.Text);
         }
 
         [Fact]

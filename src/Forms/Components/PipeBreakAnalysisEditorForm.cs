@@ -43,8 +43,8 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
 
       private void InitializeComponent()
       {
-         splitContainerAnalysis = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1, SplitterDistance = 180, Name = "splitContainerAnalysis" };
-         toolStripAnalysis = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, Name = "toolStripAnalysis" };
+         splitContainerAnalysis = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1, Name = "splitContainerAnalysis" };
+         toolStripAnalysis = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow, Name = "toolStripAnalysis" };
          foreach (string tag in new[] { "New", "Duplicate", "Delete", "Rename" })
          {
             toolStripAnalysis.Items.Add(new ToolStripButton { Tag = tag, Name = "toolStripButton" + tag, DisplayStyle = ToolStripItemDisplayStyle.Text });
@@ -78,6 +78,7 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
          splitContainerAnalysis.Panel2.Controls.Add(panelButtons);
          ClientSize = new System.Drawing.Size(980, 560);
          Controls.Add(splitContainerAnalysis);
+         splitContainerAnalysis.SplitterDistance = 180;
          Name = "PipeBreakAnalysisEditorForm";
       }
 

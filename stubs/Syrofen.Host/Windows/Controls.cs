@@ -220,6 +220,7 @@ namespace Syrofen.Framework.Windows.Forms.Components
         private Control m_input;
         private IFieldDefinition m_fieldDefinition;
         private bool m_refreshing;
+        private bool m_edited;
 
         public FieldDefinitionControl()
         {
@@ -288,7 +289,14 @@ namespace Syrofen.Framework.Windows.Forms.Components
                 else
                 {
                     TextBox textBox = new TextBox();
-                    textBox.Validated += (s, e) => Write(FieldValueText.Parse(value, textBox.Text));
+                    textBox.TextChanged += (s, e) => m_edited |= !m_refreshing;
+                    textBox.Validated += (s, e) =>
+                    {
+                        if (m_edited)
+                        {
+                            Write(FieldValueText.Parse(value, textBox.Text));
+                        }
+                    };
                     m_input = textBox;
                 }
                 m_input.Dock = DockStyle.Fill;
@@ -347,6 +355,7 @@ namespace Syrofen.Framework.Windows.Forms.Components
                 else
                 {
                     m_input.Text = value == null ? string.Empty : FieldDefinitionText.Format(fieldDefinition, value);
+                    m_edited = false;
                 }
             }
             finally
