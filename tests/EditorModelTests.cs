@@ -108,14 +108,14 @@ namespace Syrofen.Water.PipeBreak.Tests
             PipeBreakGroupListViewEditorModel groups = NewGroupModel(TestModel.BaseScenario);
             groups.Position = groups.PositionOf(TestModel.CastIron);
             PipeBreakGroupCollectionTableEditorModel table = (PipeBreakGroupCollectionTableEditorModel)((PipeBreakGroupCollectionFieldDefinition)groups.FieldDefinitionNamed("PipeGroupCollection")).CollectionTableEditorModel;
-            ColumnDefinition label = (ColumnDefinition)table.ColumnDefinitions[0];
+            ColumnDefinition id = (ColumnDefinition)table.ColumnDefinitions[1];
 
             Assert.Equal(new[] { "Label", "ElementID" }, ColumnNames(table));
-            table.SortContext = new[] { new TableEditorSortContext(label, SortOrder.Descending) };
+            table.SortContext = new[] { new TableEditorSortContext(id, SortOrder.Descending) };
             table.ApplySortFilter();
             Assert.Equal(new[] { 103, 102, 101 }, table.HmIDCollection);
             Assert.Equal("P-3", ValueOf(table, "Label", 0));
-            table.FilterContext = new[] { new TableEditorFilterContext(label, ComparisonOperator.EqualTo, "P-2") };
+            table.FilterContext = new[] { new TableEditorFilterContext(id, ComparisonOperator.EqualTo, 102) };
             table.ApplySortFilter();
             Assert.Equal(new[] { 102 }, table.HmIDCollection);
             table.SortContext = null;

@@ -1,5 +1,6 @@
 // Stand-in host: filter and sort contexts that element managers select ids with.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Syrofen.Support.Support;
 
@@ -21,11 +22,11 @@ namespace Syrofen.Domain
         public int AlternativeID { get; private set; }
 
         /// <summary>
-        /// True when the field's value for the id meets the comparison.
+        /// True when a value of the field meets the comparison.
         /// </summary>
-        public bool Accepts(int aId)
+        public bool Accepts(object aValue)
         {
-            int comparison = Compare(Field.GetValue(aId), Value);
+            int comparison = Compare(aValue, Value);
             switch (ComparisonOperator)
             {
                 case ComparisonOperator.EqualTo: return comparison == 0;
@@ -106,31 +107,30 @@ namespace Syrofen.Domain
         }
 
         /// <summary>
-        /// The ids that pass every filter, ordered by the sort contexts in turn.
+        /// The ids that pass every filter, ordered by the sort contexts in turn. Each field's
+        /// values are read at once through GetValues, keyed by id.
         /// </summary>
         public static HmIDCollection Apply(IEnumerable<int> aIds, SortContextCollection aSortContexts, FilterContextCollection aFilterContexts)
         {
-            List<int> ids = new List<int>();
-            foreach (int id in aIds)
+            List<int> ids = new List<int>(aIds);
+            foreach (FilterContext filterContext in aFilterContexts ?? new FilterContextCollection())
             {
-                if (aFilterContexts == null || aFilterContexts.TrueForAll(f => f.Accepts(id)))
-                {
-                    ids.Add(id);
-                }
+                IDictionary values = filterContext.Field.GetValues(new HmIDCollection(ids));
+                ids.RemoveAll(id => !filterContext.Accepts(values[id]));
             }
             if (aSortContexts != null && aSortContexts.Count > 0)
             {
+                List<IDictionary> values = aSortContexts.ConvertAll(sortContext => sortContext.Field.GetValues(new HmIDCollection(ids)));
                 // Stable: equal keys keep their id order.
                 List<int> order = new List<int>(ids);
                 ids.Sort((a, b) =>
                 {
-                    foreach (SortContext sortContext in aSortContexts)
+                    for (int i = 0; i < aSortContexts.Count; i++)
                     {
-                        int comparison = aSortContexts.UseSmartLabels ? SmartCompare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b))
-                            : FilterContext.Compare(sortContext.Field.GetValue(a), sortContext.Field.GetValue(b));
+                        int comparison = aSortContexts.UseSmartLabels ? SmartCompare(values[i][a], values[i][b]) : FilterContext.Compare(values[i][a], values[i][b]);
                         if (comparison != 0)
                         {
-                            return sortContext.Descending ? -comparison : comparison;
+                            return aSortContexts[i].Descending ? -comparison : comparison;
                         }
                     }
                     return order.IndexOf(a).CompareTo(order.IndexOf(b));

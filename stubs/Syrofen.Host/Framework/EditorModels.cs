@@ -510,7 +510,7 @@ namespace Syrofen.Framework.Adapting
     /// <summary>
     /// A read-only table over a list of ids, with sort and filter contexts on its columns.
     /// </summary>
-    public abstract class SelectableHmIDCollectionReadOnlyTableEditorModelBase : ElementEditorModelBase
+    public abstract class SelectableHmIDCollectionReadOnlyTableEditorModelBase : ElementEditorModelBase, ISelectableTableEditorModel
     {
         protected SelectableHmIDCollectionReadOnlyTableEditorModelBase(HmIDCollection ahmIdCollection, string aname)
             : base(aname, null)

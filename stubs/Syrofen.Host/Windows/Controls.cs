@@ -1,5 +1,6 @@
 // Stand-in host: thin WinForms controls bound to the editor models: a list (ListView), a grid
-// (DataGridView) and one field (label and TextBox, ComboBox or CheckBox).
+// (DataGridView, sorting on a header click and filtering from a cell's menu) and one field
+// (label and TextBox, ComboBox or CheckBox).
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -400,7 +401,9 @@ namespace Syrofen.Framework.Windows.Forms.Components
 
 namespace Syrofen.Framework.Windows.Forms.Grid.Components
 {
+    using Syrofen.Domain;
     using Syrofen.Framework.Windows.Forms.Components;
+    using SortOrder = Syrofen.Framework.Adapting.SortOrder;
 
     /// <summary>
     /// A grid of a table editor model: its columns over its rows; cells edit through the field
@@ -430,6 +433,8 @@ namespace Syrofen.Framework.Windows.Forms.Grid.Components
                 }
             };
             m_grid.DataError += (s, e) => e.ThrowException = false;
+            m_grid.ColumnHeaderMouseClick += Grid_ColumnHeaderMouseClick;
+            m_grid.CellMouseClick += Grid_CellMouseClick;
             Controls.Add(m_grid);
         }
 
@@ -592,6 +597,68 @@ namespace Syrofen.Framework.Windows.Forms.Grid.Components
             {
                 m_tableModel.Position = m_grid.CurrentCell.RowIndex;
             }
+        }
+
+        /// <summary>
+        /// The column definition of a grid column: the model's own, or one made for a field
+        /// definition that the model lists without columns.
+        /// </summary>
+        private ColumnDefinition ColumnDefinitionAt(int aColumnIndex)
+        {
+            foreach (ColumnDefinition columnDefinition in m_tableModel.ColumnDefinitions)
+            {
+                if (columnDefinition.FieldDefinition == m_grid.Columns[aColumnIndex].Tag)
+                {
+                    return columnDefinition;
+                }
+            }
+            return new ColumnDefinition(m_grid.Columns[aColumnIndex].Tag, 0);
+        }
+
+        /// <summary>
+        /// Sorts a selectable table by the clicked column; a second click reverses the order.
+        /// </summary>
+        private void Grid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            ISelectableTableEditorModel tableModel = m_tableModel as ISelectableTableEditorModel;
+            if (tableModel == null || e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+            ColumnDefinition columnDefinition = ColumnDefinitionAt(e.ColumnIndex);
+            bool descending = tableModel.SortContext != null && tableModel.SortContext.Length == 1 && tableModel.SortContext[0].SortOrder == SortOrder.Ascending
+                && tableModel.SortContext[0].ColumnDefinition.FieldDefinition == columnDefinition.FieldDefinition;
+            tableModel.SortContext = new[] { new TableEditorSortContext(columnDefinition, descending ? SortOrder.Descending : SortOrder.Ascending) };
+            tableModel.ApplySortFilter();
+        }
+
+        /// <summary>
+        /// A selectable table's cell menu: filter to the cell's value, or reset sort and filter.
+        /// </summary>
+        private void Grid_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            ISelectableTableEditorModel tableModel = m_tableModel as ISelectableTableEditorModel;
+            if (tableModel == null || e.Button != MouseButtons.Right || e.RowIndex < 0 || e.ColumnIndex < 0)
+            {
+                return;
+            }
+            ColumnDefinition columnDefinition = ColumnDefinitionAt(e.ColumnIndex);
+            object value = ((IPositioningFieldDefinition)columnDefinition.FieldDefinition).GetValueAt(e.RowIndex);
+            ContextMenu menu = new ContextMenu();
+            menu.MenuItems.Add(TextManager.Current["gridFilterToValue"], (s, a) =>
+            {
+                tableModel.FilterContext = new[] { new TableEditorFilterContext(columnDefinition, ComparisonOperator.EqualTo, value) };
+                tableModel.ApplySortFilter();
+            });
+            menu.MenuItems.Add(TextManager.Current["gridResetSortFilter"], (s, a) =>
+            {
+                tableModel.SortContext = new TableEditorSortContext[0];
+                tableModel.FilterContext = new TableEditorFilterContext[0];
+                tableModel.ApplySortFilter();
+            });
+            // Shown once the grid has finished with the click, as the menu's commands change the rows.
+            System.Drawing.Point location = m_grid.PointToClient(Cursor.Position);
+            BeginInvoke((Action)(() => menu.Show(m_grid, location)));
         }
 
         private void TableModel_ItemsChanged(object sender, ItemsChangedEventArgs e)
