@@ -195,6 +195,29 @@ namespace Syrofen.Water.PipeBreak.Tests
         }
 
         [Fact]
+        public void BreakHistoryShapefileThroughTheWizardGivesEachPipeItsRowCount()
+        {
+            string shp = Path.Combine(m_folder, "History.shp");
+            Shapefile.WriteAllFeatures(new[] { "P-1", "P-2", "P-1", "X-1", "P-4", "P-1", "P-4" }.Select(l => new Feature(
+                new LineString(new[] { new Coordinate(0, 0), new Coordinate(10, 5) }), new AttributesTable { { "Label", l } })), shp, null, null);
+            PipeBreakWizardFormModel wizard = Wizard();
+            Link(wizard.ExternalDatabaseLink, HmEnumExternalDatabaseTypes.ShapeFile, shp, "Label=<None>");
+            wizard.TableFormat = 1;
+            EventHandler close = (s, e) => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+            System.Windows.Forms.Application.Idle += close;
+            try
+            {
+                Assert.True(wizard.ForgeModel(null, null, TestModel.Analysis, 1));
+            }
+            finally
+            {
+                System.Windows.Forms.Application.Idle -= close;
+            }
+
+            Assert.Equal(new object[] { 3, 1, 2 }, new[] { Value("PipeBreak_Breaks", 101), Value("PipeBreak_Breaks", 102), Value("PipeBreak_Breaks", 104) });
+        }
+
+        [Fact]
         public void WhereClauseLimitsTheRowsAndABlankKeyIsReported()
         {
             IExternalDatabaseLink link = Link(HmEnumExternalDatabaseTypes.HTMLImport, Write("Zones.csv", "Label,Breaks,Zone", "P-1,11,North", "P-2,12,South", ",13,North"));
