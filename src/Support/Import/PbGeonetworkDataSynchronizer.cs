@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Syrofen.Domain;
@@ -169,6 +170,166 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         }
 
         /// <summary>
+        /// Walks each selected pipe table link, syncs each record, and for break history writes the
+        /// per-pipe break totals after the records are read.
+        /// </summary>
+        protected override bool SynchronizePipes( )
+        {
+            GeometryPolylineDictionary pipeGeomMap = null;
+            bool propertyChanged = false;
+            bool modified = false;
+
+            IList tableLinks = ExternalDatabaseLink.GetGroupedExternalTableLinksSelected( );
+
+            bool advanceElementTypeHints = true;
+
+            for( int nLink = 0; nLink < tableLinks.Count; ++nLink )
+            {
+                IExternalTableLink tableLink = (IExternalTableLink)tableLinks[ nLink ];
+
+                if( ProgressIndicator.IsAborted )
+                {
+                    return modified;
+                }
+
+                if( !IsTableForPipes( tableLink ) )
+                {
+                    continue;
+                }
+
+                // Tells the user a filter applied, since filtered-out pipes are not reported as
+                // missing.
+                if( tableLink.UseWhereClause && tableLink.WhereClause != string.Empty )
+                {
+                    StatusManager.AddInfoMessage( (int)tableLink.TableDataType, TextManager.Current[ "PipeBreakImport_WhereClauseUsed" ] );
+                }
+
+                bool bElementsAdded = false;
+                ProgressIndicator.IncrementTask( );
+                ValidateFieldLinks( tableLink );
+
+                if( !ReadSourceDataAndGeometry<GeometryPolylineDictionary>( tableLink, ref pipeGeomMap, advanceElementTypeHints, GetPipeGeometryMap ) )
+                {
+                    continue;
+                }
+
+                // Rows with lines are read nearest first; without lines, in table order.
+                SortedList sortedElements = GetPipesSortedByDistance( pipeGeomMap );
+                bool hasSpatialData = pipeGeomMap.Count > 0;
+
+                IDatabaseRecordAccessor databaseAccessor = ExternalDatabaseLink.ExternalDatabaseType as IDatabaseRecordAccessor;
+                int numberOfElements = hasSpatialData ? sortedElements.Count : databaseAccessor.GetNumRecords( );
+
+                ProgressIndicator.BeginTask( numberOfElements );
+
+                // On Abort from the bulk-load prompt, the loop below exits on its first check.
+                if( UseBulkLoadTechniquesIfNeeded( numberOfElements ) == ModelBuilderSyncAction.Abort )
+                {
+                    ProgressIndicator.IsAborted = true;
+                }
+
+                for( int nCurElement = 0; nCurElement < numberOfElements; ++nCurElement )
+                {
+                    if( ProgressIndicator.IsAborted )
+                    {
+                        return modified;
+                    }
+
+                    ProgressIndicator.IncrementStep( );
+
+                    if( hasSpatialData )
+                    {
+                        // A record with no match only counts as an add when no filter is in
+                        // effect, since a filter can explain its absence.
+                        if( !databaseAccessor.Find( sortedElements.GetByIndex( nCurElement ) ) )
+                        {
+                            if( !tableLink.UseWhereClause || tableLink.WhereClause == null || tableLink.WhereClause.Trim( ) == string.Empty )
+                            {
+                                bElementsAdded = true;
+                            }
+
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        databaseAccessor.MoveTo( nCurElement );
+                    }
+
+                    IDictionary<int, bool> syncedElements;
+                    SyncElementOperation operation;
+                    SyncResult result = SyncPipe( databaseAccessor, tableLink, pipeGeomMap, out operation, out syncedElements );
+
+                    // In break history mode each record only feeds the break counters, so no
+                    // per-record status is reported.
+                    if( TableFormat != TableFormatType.PipeBreakTable )
+                    {
+                        continue;
+                    }
+
+                    AddStatusResultForElement( result, tableLink, syncedElements, operation );
+
+                    if( result == SyncResult.Success && operation != SyncElementOperation.None )
+                    {
+                        modified = true;
+                    }
+                    else if( result == SyncResult.AddedElementFromKnodeInPipeAttribute )
+                    {
+                        bElementsAdded = true;
+                    }
+                }
+
+                // Totals are written once per table after all records, so a pipe with three break
+                // records gets the value 3.
+                if( TableFormat == TableFormatType.PipeBreakHistory )
+                {
+                    foreach( KeyValuePair<int, int> kvPair in PipeBreakCountMap )
+                    {
+                        SyncFieldInBasic( PipeBreaksField, kvPair.Key, PipeIDLabelMap[ kvPair.Key ], tableLink, kvPair.Value, ref propertyChanged );
+
+                        // Guards against listing a pipe twice when it was also changed during
+                        // record sync.
+                        if( !DomainElementsModified.Contains( kvPair.Key ) )
+                        {
+                            DomainElementsModified.Add( kvPair.Key );
+                        }
+
+                        AddStatusResultForElement( SyncResult.Success, tableLink, kvPair.Key, SyncElementOperation.Update );
+
+                        modified = propertyChanged;
+                    }
+
+                    // History imports never report added elements.
+                    bElementsAdded = false;
+                }
+
+                // Deletion and cache clearing wait until the last table link of this element type
+                // has been processed.
+                advanceElementTypeHints = IsElementTypeFullyProcessed( tableLinks, nLink );
+
+                if( advanceElementTypeHints && DeleteElementsFromModel( tableLink ) )
+                {
+                    modified = true;
+                }
+
+                if( bElementsAdded )
+                {
+                    AddStatusResult( SyncResult.AddElementsNormal, tableLink, -1, SyncElementOperation.None );
+                }
+                else if( !tableLink.UseWhereClause && UnprocessedIDs.Count > 0 )
+                {
+                    StatusManager.IncrementStatistics( TextManager.Current[ "MBSyncStatisticMessageNotUpdated", CurrentElementType ], UnprocessedIDs.Count );
+                }
+
+                ProgressIndicator.EndTask( );
+
+                CleanCaches( advanceElementTypeHints );
+            }
+
+            return modified;
+        }
+
+        /// <summary>
         /// Matches one record to pipes by key and adds, restores or updates them. When the table is
         /// pipe-break history, it also adds one to the break count of every matched pipe.
         /// </summary>
@@ -257,6 +418,33 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                 // The add prompt is shown only when no pipe matched, even after a restore attempt.
                 if( !ShouldAddRecord( GetAddElementPrompt( strKey, tableLink ) ) )
                 {
+                    // A break whose pipe is missing is warned of once per key, as the notification
+                    // options say.
+                    if( UseNotifications )
+                    {
+                        if( !LabelCountMap.ContainsKey( strKey ) )
+                        {
+                            if( UseCustomBreakCount )
+                            {
+                                // Caps the warnings at BreakCount; MissingKeyCount also serves as
+                                // the message id.
+                                if( MissingKeyCount < BreakCount )
+                                {
+                                    StatusManager.AddWarningMessage( MissingKeyCount, TextManager.Current[ "PipeBreakDataWithMissingModelPipe", strKey ] );
+                                    MissingKeyCount++;
+                                }
+                            }
+                            else if( AllBreaks )
+                            {
+                                StatusManager.AddWarningMessage( MissingKeyCount, TextManager.Current[ "PipeBreakDataWithMissingModelPipe", strKey ] );
+                            }
+
+                            // Recorded even when no warning was shown, so later records with this
+                            // key stay silent.
+                            LabelCountMap.Add( strKey, 0 );
+                        }
+                    }
+
                     return SyncResult.UserSkippedAddPipe;
                 }
 
@@ -584,6 +772,36 @@ namespace Syrofen.Water.PipeBreak.Support.Import
             }
         }
 
+        /// <summary>
+        /// Counts warnings about missing pipes across all tables in one run.
+        /// </summary>
+        private int MissingKeyCount
+        {
+            get
+            {
+                return m_intMissingKeyCount;
+            }
+            set
+            {
+                m_intMissingKeyCount = value;
+            }
+        }
+
+        /// <summary>
+        /// Keys already handled as missing pipes; the stored value is always 0.
+        /// </summary>
+        private IDictionary<string, int> LabelCountMap
+        {
+            get
+            {
+                if( m_labelCountMap == null )
+                {
+                    m_labelCountMap = new Dictionary<string, int>( );
+                }
+                return m_labelCountMap;
+            }
+        }
+
         #endregion
 
         #region Member Variables
@@ -596,6 +814,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         private bool m_useCustomBreakCount;
         private int m_breakCount;
         private bool m_useAllBreaks;
+        private int m_intMissingKeyCount;
+        private IDictionary<string, int> m_labelCountMap;
 
         #endregion
     }
