@@ -61,7 +61,7 @@ namespace Syrofen.Water.PipeBreak.Tests
 
             Assert.Equal("Ductile Iron", label.GetValue(TestModel.DuctileIron));
             Assert.Equal("Cast Iron", label.GetValues()[TestModel.CastIron]);
-            Assert.Equal(TestModel.DuctileIron, id.GetValue(1));
+            Assert.Equal(TestModel.DuctileIron, id.GetValue(TestModel.DuctileIron));
             label.SetValue(TestModel.CastIron, "Renamed");
             Assert.Equal("Cast Iron", label.GetValue(TestModel.CastIron));
         }

@@ -118,6 +118,10 @@ namespace Syrofen.Water.PipeBreak.Tests
             table.FilterContext = new[] { new TableEditorFilterContext(id, ComparisonOperator.EqualTo, 102) };
             table.ApplySortFilter();
             Assert.Equal(new[] { 102 }, table.HmIDCollection);
+            // A wider filter brings back the members the narrower one hid.
+            table.FilterContext = new[] { new TableEditorFilterContext(id, ComparisonOperator.GreaterThan, 101) };
+            table.ApplySortFilter();
+            Assert.Equal(new[] { 103, 102 }, table.HmIDCollection);
             table.SortContext = null;
             table.FilterContext = null;
             table.ApplySortFilter();

@@ -114,8 +114,11 @@ namespace Syrofen.Water.PipeBreak.Tests
             formModel.ResetActiveScenario();
             Assert.Equal(TestModel.FutureScenario, m_model.DataSet.ActiveScenarioID);
 
+            // Another project made current doesn't change the scenario of this editor's analysis.
+            new DomainProject(m_model.ApplicationModel, new DomainDataSet(), "Other");
             formModel.OpenPipeGroupEditor(null);
             Assert.Equal(TestModel.BaseScenario, m_command[2]);
+            m_model.ApplicationModel.CurrentProject = m_model.Project;
             ((PipeBreakGroupEventHelper)m_command[1]).NotifyPipeBreakGroupClosed();
 
             formModel.SetRepresentativeScenarioID(TestModel.FutureScenario);

@@ -22,11 +22,11 @@ namespace Syrofen.Water.PipeBreak.Domain
             m_elementIDs = elementIDs;
         }
         /// <summary>
-        /// id is a position in the element list, not an element ID, and must be within its range.
+        /// id is an element ID, which is its own value.
         /// </summary>
         public object GetValue(int id)
         {
-            return ElementIDs[id];
+            return id;
         }
         /// <summary>
         /// The dictionary keys and values are both the given IDs, whether or not they appear in the

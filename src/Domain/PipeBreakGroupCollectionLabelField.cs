@@ -21,8 +21,8 @@ namespace Syrofen.Water.PipeBreak.Domain
             m_elementIDs = elementIDs;
         }
         /// <summary>
-        /// Here id is an element ID, unlike the ID field where it is a position. The label comes
-        /// from the shared modeling-element label field.
+        /// Here id is an element ID, as in the ID field. The label comes from the shared
+        /// modeling-element label field.
         /// </summary>
         public object GetValue(int id)
         {

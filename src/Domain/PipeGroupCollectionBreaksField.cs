@@ -87,7 +87,7 @@ namespace Syrofen.Water.PipeBreak.Domain
 
 		public Syrofen.Support.Support.FieldDataType FieldDataType
 		{
-			get { return FieldDataType.Collection; }
+			get { return FieldDataType.Integer; }
 		}
 
 		#endregion

@@ -453,8 +453,8 @@ namespace Syrofen.Water.PipeBreak.Application.Components
         }
 
         /// <summary>
-        /// Returns 0 for a negative ID or one missing from the data set. It reads the current
-        /// project, not the assigned one, and commits pending edits before reading.
+        /// Returns 0 for a negative ID or one missing from the data set. It reads the assigned
+        /// project and commits pending edits before reading.
         /// </summary>
         private object GetRepresentativeScenarioID( int pipeBreakID)
         {
@@ -463,7 +463,7 @@ namespace Syrofen.Water.PipeBreak.Application.Components
                 return 0; 
             }
 
-            IDomainDataSet dataSet = (DomainApplicationModel.ProjectManager.CurrentProject as IDomainProject).DomainDataSet;
+            IDomainDataSet dataSet = AssignedProject.DomainDataSet;
 
             if (!dataSet.Exists( pipeBreakID ))
             {

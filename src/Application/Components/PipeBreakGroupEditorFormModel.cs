@@ -210,9 +210,8 @@ namespace Syrofen.Water.PipeBreak.Application.Components
 
             int pipeBreakGroupID = ListViewEditorModel.ElementId;
 
-            // This uses the current project, not AssignedProject. The selection goes to whichever
-            // project is shown.
-            IDomainProject domainProject = DomainApplicationModel.ProjectManager.CurrentProject as IDomainProject;
+            // The group's pipes are looked up and selected in the assigned project.
+            IDomainProject domainProject = AssignedProject as IDomainProject;
 
             IDomainElementManager manager = domainProject.DomainDataSet.DomainElementManager(ConduitClassID); 
 

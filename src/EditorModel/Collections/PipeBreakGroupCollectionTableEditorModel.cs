@@ -358,14 +358,15 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 				myFilterContexts.IdsToFilter = SelectedIds;
 			}
 
-			// With filters, the current ids are filtered. With sorting only, OriginalIDs are
-			// sorted. A null result, meaning an error or nothing to do, falls back to OriginalIDs.
+			// With filters, the full membership in SelectedIds is filtered. With sorting only,
+			// OriginalIDs are sorted. A null result, meaning an error or nothing to do, falls back to
+			// OriginalIDs.
 			if (myFilterContexts.Count > 0 || mySortContexts.Count > 0)
 			{
 				// Filtering will return all valid ids
 				if (myFilterContexts.Count > 0)
 				{
-					myFilterContexts.IdsToFilter = HmIDCollection;
+					myFilterContexts.IdsToFilter = SelectedIds;
 				}
 				else
 				{
