@@ -538,6 +538,11 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 				}
 				catch
 				{
+					// A pipe created before the topology lookup failed is removed again.
+					if ( domainElement != null )
+					{
+						RemoveLinkElement( domainElement );
+					}
 					return SyncResult.InvalidTopologyForPipeElement;
 				}
 
@@ -549,7 +554,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 					m_pipemap.AddElement( domainElement, tableLink.InternalKeyField );
 
 					// Fetch our newly added pipe so we can update its stats, etc.
-					if ( pipes == null )
+					if ( pipes == null || pipes.Count == 0 )
 					{
 						pipes = GetPipes( tableLink.DomainElementTypeID, keyValue );
 					}

@@ -310,11 +310,11 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			//if we're in PBH, then skip it if we've previously added the pipe when encountering the first break record.
 			if (HasElementKeyBeenAddedInThisRun(label, HmEnumExternalTableLinkTypes.PIPE))
 			{
-				// In pipe-break history format a repeated label is expected (one row per break);
-				// it is marked redundant, but processing still continues so the break gets counted
-				// below.
-				if (TableFormat == TableFormatType.PipeBreakHistory)
-					result = SyncResult.PipeLabelRedundant;
+				// In pipe-break history format a repeated label is expected (one row per break), so
+				// processing continues and the break gets counted below; in other formats the
+				// repeated row is skipped as redundant.
+				if (TableFormat != TableFormatType.PipeBreakHistory)
+					return SyncResult.PipeLabelRedundant;
 			}
 			else
 			{
@@ -407,9 +407,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 						out startID, out stopID, out startGISID, out stopGISID, 
 						ExternalDatabaseLink.SpatialOptions.ShouldCreateMissingTopologyNode, false);
 
-					// These two statuses reject a newly created pipe: it is removed again and the
-					// row is reported as a failure.
-					if (topologyStatus == PipeTopologyStatusType.TopologyPassedValidation || topologyStatus == PipeTopologyStatusType.FailedPriorExistenceCheck)
+					// These two failed statuses reject a newly created pipe: it is removed again and
+					// the row is reported as a failure.
+					if (topologyStatus == PipeTopologyStatusType.Invalid || topologyStatus == PipeTopologyStatusType.FailedPriorExistenceCheck)
 					{
 						RemoveLinkElement(pipe);
 
@@ -420,14 +420,19 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 					}
 				}
 				catch
-				{ return SyncResult.UnknownError; }
+				{
+					// A pipe created before the topology lookup failed is removed again.
+					if (pipe != null)
+						RemoveLinkElement(pipe);
+					return SyncResult.UnknownError;
+				}
 
 				if (pipe != null)
 				{
 					operation = SyncElementOperation.Add;
 					m_pipemap.AddElement(pipe, tableLink.InternalKeyField);
 
-					if (pipesWithInternalKey == null)
+					if (pipesWithInternalKey == null || pipesWithInternalKey.Count == 0)
 						pipesWithInternalKey = GetPipes(tableLink.DomainElementTypeID, label);
 					
 					// Only runs when creation succeeded; a null pipe here leaves the maps
@@ -478,7 +483,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 						switch (topologyStatus)
 						{
-							case PipeTopologyStatusType.TopologyPassedValidation:
+							case PipeTopologyStatusType.Invalid:
 							case PipeTopologyStatusType.FailedPriorExistenceCheck:
 								{
 									if (topologyStatus == PipeTopologyStatusType.FailedPriorExistenceCheck)

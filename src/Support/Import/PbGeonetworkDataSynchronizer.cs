@@ -92,9 +92,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
             InitializeProgressIndicatorTasks( );
             FixupResult result = ExternalDatabaseLink.FixUpTableLinks( astatusmgr, ConnectionOperation.Import );
 
-            // Both kinds of cancel end the import here without syncing, even the cancel that is
-            // labelled "and import".
-            if( result == FixupResult.CanceledFixupAndExit || result == FixupResult.CanceledFixupAndImport )
+            // A cancel that exits ends the import here without syncing; the cancel labelled "and
+            // import" goes on to the import.
+            if( result == FixupResult.CanceledFixupAndExit )
             {
                 serializingMemento.RestoreTo( ExternalDatabaseLink );
                 return false;
@@ -357,12 +357,12 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                 return SyncResult.SkippedDueToBlankKey;
             }
 
-            // A key that repeats is flagged as a duplicate only in break-history format, where
-            // several rows per pipe are expected. Processing still goes on, so each row adds one
-            // break.
+            // A key that repeats is flagged as a duplicate only outside break-history format,
+            // where several rows per pipe are expected. Processing still goes on, so each row
+            // adds one break.
             if( HasElementKeyBeenAddedInThisRun( strKey, HmEnumExternalTableLinkTypes.Parcel ) )
             {
-                if( TableFormatType.PipeBreakHistory == TableFormat )
+                if( TableFormatType.PipeBreakHistory != TableFormat )
                 {
                     retval = SyncResult.DuplicateKeyInTable;
                 }
@@ -476,6 +476,12 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                 }
                 catch
                 {
+                    // A pipe created before the topology lookup failed is removed again.
+                    if( pipe != null )
+                    {
+                        RemoveLinkElement( pipe );
+                        return SyncResult.ConnectivityFailed;
+                    }
                     return SyncResult.PipeStartOrEndNotFound;
                 }
 
@@ -484,9 +490,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                     operation = SyncElementOperation.Add;
                     //store pipeid
                     m_pipemap.AddElement( pipe, tableLink.InternalKeyField );
-                    // GetPipes can return null, and the pipe-count checks further down need a
-                    // collection.
-                    if( pipes == null )
+                    // GetPipes can return null or an empty collection, and the pipe-count checks
+                    // further down need the new pipe in it.
+                    if( pipes == null || pipes.Count == 0 )
                     {
                         pipes = GetPipes( tableLink.DomainElementTypeID, strKey );
                     }

@@ -280,7 +280,7 @@ namespace Syrofen.ModelBuilder
                 return SyncResult.KeyFieldBlank;
             }
             ModelingElementCollection pipes = GetPipes(tableLink.DomainElementTypeID, key);
-            if (pipes == null)
+            if (pipes.Count == 0)
             {
                 return SyncResult.Skipped;
             }
@@ -431,13 +431,13 @@ namespace Syrofen.ModelBuilder
         }
 
         /// <summary>
-        /// The pipes whose key field holds the key, or null when there are none.
+        /// The pipes whose key field holds the key; empty when there are none.
         /// </summary>
         protected ModelingElementCollection GetPipes(int aDomainElementTypeID, string aKey)
         {
             ModelingElementCollection pipes = new ModelingElementCollection();
             pipes.AddRange(m_pipemap.Find(aKey).Where(id => DataSet.DomainElementTypeID(id) == aDomainElementTypeID).Select(id => new ModelingElement(DataSet, id)));
-            return pipes.Count == 0 ? null : pipes;
+            return pipes;
         }
 
         #endregion

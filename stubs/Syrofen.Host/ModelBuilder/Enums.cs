@@ -139,16 +139,16 @@ namespace Syrofen.ModelBuilder
     }
 
     /// <summary>
-    /// How a pipe's end nodes were found. Valid: both found, or none asked for. Missing (Invalid,
-    /// TopologyPassedValidation): a named end node is not in the model. UnknownKnodes
+    /// How a pipe's end nodes were found. Valid (TopologyPassedValidation): both found, or none
+    /// asked for. Missing (Invalid): a named end node is not in the model. UnknownKnodes
     /// (NonOverlappingGeometry, FailedPriorExistenceCheck): an end node's name is blank.
     /// </summary>
     public enum PipeTopologyStatusType
     {
         Valid,
+        TopologyPassedValidation = Valid,
         Missing,
         Invalid = Missing,
-        TopologyPassedValidation = Missing,
         UnknownKnodes,
         NonOverlappingGeometry = UnknownKnodes,
         FailedPriorExistenceCheck = UnknownKnodes
