@@ -9,6 +9,7 @@ using NetTopologySuite.Geometries;
 using NetTopologySuite.IO.Esri;
 using NetTopologySuite.IO.Esri.Dbf;
 using NetTopologySuite.IO.Esri.Dbf.Fields;
+using Syrofen.Domain;
 using Syrofen.Framework.Support;
 using Syrofen.Framework.Windows.Forms.Library;
 using Syrofen.Mapping.Support;
@@ -129,6 +130,34 @@ namespace Syrofen.Water.PipeBreak.Tests
             Assert.Equal(6, Value("PipeBreak_Breaks", 101, TestModel.FuturePipeBreak));
             Assert.Equal(TestModel.FutureScenario, m_model.DataSet.ActiveScenarioID);
             Assert.Equal(0, m_model.UndoManager.Count);
+
+            // With no analysis the active scenario takes the rows and stays active.
+            Assert.True(Forge(Wizard(), 0, 0));
+            Assert.Equal(9, Value("PipeBreak_Breaks", 101, TestModel.FuturePipeBreak));
+            Assert.Equal(TestModel.FutureScenario, m_model.DataSet.ActiveScenarioID);
+        }
+
+        /// <summary>
+        /// Page 1 as a user works it: a table with WHERE on, then a source type with no source yet.
+        /// </summary>
+        [Fact]
+        public void WhereBoxTurnsOffWhenTheNewSourceHasNoTable()
+        {
+            PipeBreakWizardFormModel model = Wizard();
+            model.ExternalDatabaseLink.ExternalDataSource = Write("Where.csv", "Label,Breaks", "P-1,17");
+            using (PipeBreakWizardForm form = new PipeBreakWizardForm(model, TestModel.Analysis))
+            {
+                form.Show();
+                CheckBox where = (CheckBox)form.Controls.Find("checkBoxWhere", true)[0];
+                ComboBox types = (ComboBox)form.Controls.Find("comboBoxDatabaseType", true)[0];
+                where.Checked = true;
+                form.ActiveControl = types;
+                types.SelectedIndex = types.SelectedIndex + 1;
+
+                Assert.Equal(string.Empty, model.ExternalDatabaseLink.ExternalDataSource);
+                Assert.False(where.Enabled);
+                Assert.False(where.Checked);
+            }
         }
 
         /// <summary>
@@ -215,6 +244,34 @@ namespace Syrofen.Water.PipeBreak.Tests
             }
 
             Assert.Equal(new object[] { 3, 1, 2 }, new[] { Value("PipeBreak_Breaks", 101), Value("PipeBreak_Breaks", 102), Value("PipeBreak_Breaks", 104) });
+        }
+
+        [Fact]
+        public void StandardTablesAddNewKeysAndReportRepeatedOnes()
+        {
+            string shp = Path.Combine(m_folder, "New.shp");
+            Shapefile.WriteAllFeatures(new[] { Tuple.Create("P-92", 32), Tuple.Create("P-1", 24), Tuple.Create("P-1", 30) }.Select(r => new Feature(
+                new LineString(new[] { new Coordinate(0, 0), new Coordinate(10, 5) }), new AttributesTable { { "Label", r.Item1 }, { "Breaks", r.Item2 } })), shp, null, null);
+            var sources = new[]
+            {
+                Tuple.Create(HmEnumExternalDatabaseTypes.MicrosoftAccess2003, Write("New.csv", "Label,Breaks", "P-91,31", "P-3,5", "P-3,6"), "P-91", 31),
+                Tuple.Create(HmEnumExternalDatabaseTypes.ShapeFile, shp, "P-92", 32),
+                Tuple.Create(HmEnumExternalDatabaseTypes.Geonetwork, Write("Network.csv", "Label,Breaks", "P-93,33", "P-2,25", "P-2,26"), "P-93", 33),
+            };
+            IDomainDataSetSearch search = m_model.DataSet;
+            foreach (var source in sources)
+            {
+                IExternalDatabaseLink link = Link(source.Item1, source.Item2);
+                link.SyncOptions.AddElements = true;
+
+                StatusManager status = Sync(link);
+
+                int added = m_model.DataSet.DomainElementManager(69).ElementIDs().Single(id => search.GetLabelForDomainElementID(id) == source.Item3);
+                Assert.Equal(source.Item4, Value("PipeBreak_Breaks", added));
+                Assert.Single(status.MessageManager.Messages, m => m.Text.Contains("the key is repeated"));
+            }
+            // The shapefile's repeated row is skipped.
+            Assert.Equal(24, Value("PipeBreak_Breaks", 101));
         }
 
         [Fact]

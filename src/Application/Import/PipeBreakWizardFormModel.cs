@@ -145,16 +145,15 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 			{
 				currentScenario = AssignedProject.DomainDataSet.ScenarioManager.Element(AssignedProject.DomainDataSet.ScenarioManager.ActiveScenarioID) as IScenario;
 				pipeBreakID = currentScenario.AlternativeID("PipeBreak");
-				// With no analysis ID, the alternative ID given to the constructor is used
-				// instead.
-				pipeBreakAnalysisID = PipeBreakAlternativeID;
+				// With no analysis ID, the active scenario is synced and then restored.
+				originalScenarioID = currentScenario.Id;
+				syncAlternativeID = originalScenarioID;
 			}
 
 			if (!IsAlternativeImport)
 			{
-				// Only the representative scenario is made active here. It is read above only when
-				// pipeBreakAnalysisID is positive; otherwise syncAlternativeID keeps its initial
-				// 0.
+				// The representative scenario, or the active one when no analysis is given, is made
+				// active here.
 				AssignedProject.ScenarioManager.ActiveScenarioID = syncAlternativeID;
 			}
 			else
@@ -198,8 +197,10 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 
 				// statusManager is still null here if the StatusManager constructor threw. In that
 				// case the exception propagates first, so this line is never reached.
-				StatusManagerForm statusMgrForm = new ModelBuilderStatusManagerForm(statusManager, htmlHelp, ExternalDatabaseLink);
-				statusMgrForm.ShowDialog(ownerWindow);
+				using (StatusManagerForm statusMgrForm = new ModelBuilderStatusManagerForm(statusManager, htmlHelp, ExternalDatabaseLink))
+				{
+					statusMgrForm.ShowDialog(ownerWindow);
+				}
 
 				#endregion
 			}
@@ -316,10 +317,16 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 			var externalDatabaseLink = (IExternalDatabaseLink)ModelBuilderFormModel.ExternalDBConnectionManager.Connections[connectionIndex];	
 			var synchronizer = (IPbDataSynchronizer)externalDatabaseLink.GetSynchronizer(syncDirection);
             var yesNoToAllForm = new YesNoToAllMessageForm(false, null);
-            bool isSynchModelSuccessful = synchronizer.SynchronizeModel(AssignedProject, statusMgr, yesNoToAllForm, new WinFormMessageHandler(), ArcGISHelper, (TableFormatType)TableFormat, PbExternalDatabaseSerializer.UseNotifications, PbExternalDatabaseSerializer.ForCustomBreakCount, PbExternalDatabaseSerializer.BreakCount, PbExternalDatabaseSerializer.ForAllBreaks);
-
-            // If SynchronizeModel throws, this form is not disposed.
-            yesNoToAllForm.Dispose();
+            bool isSynchModelSuccessful;
+            try
+            {
+                isSynchModelSuccessful = synchronizer.SynchronizeModel(AssignedProject, statusMgr, yesNoToAllForm, new WinFormMessageHandler(), ArcGISHelper, (TableFormatType)TableFormat, PbExternalDatabaseSerializer.UseNotifications, PbExternalDatabaseSerializer.ForCustomBreakCount, PbExternalDatabaseSerializer.BreakCount, PbExternalDatabaseSerializer.ForAllBreaks);
+            }
+            finally
+            {
+                // Disposed whether or not SynchronizeModel throws.
+                yesNoToAllForm.Dispose();
+            }
 
 			// The link's direction is set back to ExternalToGems after every sync, whatever
 			// direction was requested.

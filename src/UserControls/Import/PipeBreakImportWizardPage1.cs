@@ -201,6 +201,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             {
             RefreshDatabasePath();
             RefreshTableLinks();
+            RefreshUseWhere();
             RefreshWhereClause();
             }
 
@@ -507,7 +508,9 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
         //////////////////////////////////////////////////////////////////////
         private void checkBoxWhere_CheckedChanged( object sender, EventArgs e )
             {
-            Page1ControlModel.ExternalTableLink.UseWhereClause = checkBoxWhere.Checked;
+            // With no table chosen the box is only being cleared, and there is no link to set.
+            if ( Page1ControlModel.ExternalTableLink != null )
+                Page1ControlModel.ExternalTableLink.UseWhereClause = checkBoxWhere.Checked;
 
             RefreshWhereClause();
             }

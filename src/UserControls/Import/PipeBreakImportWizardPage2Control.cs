@@ -219,8 +219,8 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
       comboBoxScenarioIncomingData.DataSource = comboItems;
       comboBoxScenarioIncomingData.DisplayMember = "Key";
 
-      // Index 1 exists only if a second entry was added, and this list holds one; any target other
-      // than BaseScenario would raise an out-of-range error.
+      // The list holds only the BaseScenario entry, so a link stored with any other target shows
+      // that entry too.
       if (Page2ControlModel.ExternalDatabaseLink.SyncOptions.
         TargetScenarioOnSyncIn == TargetScenarioOnSyncIn.BaseScenario)
       {
@@ -228,7 +228,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
       }
       else
       {
-        comboBoxScenarioIncomingData.SelectedIndex = 1;
+        comboBoxScenarioIncomingData.SelectedIndex = 0;
       }
 
       comboBoxScenarioIncomingData.EndUpdate();

@@ -103,7 +103,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 					  atable.InternalKeyField.Name == "Label" || 
 					  atable.InternalKeyField.Name == "HMIModelingElementGISIDs")
 					{
-						m_tabPageSettings.Focus();
+						m_tabControl.SelectedTab = m_tabPageSettings;
 						comboBoxInternalKeyField.Focus();
 						MessageBoxLibrary.ShowWarning(this, 
 							TextManager.Current["MBUnspecifiedInternalKey"], 
@@ -972,7 +972,8 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 					}
 					comboBoxUnit.SelectedIndex = GetIndexOfUnit(Page3ControlModel.ExternalFieldLink.Unit, comboBoxUnit.Items);
 					comboBoxUnit.SelectedIndexChanged += new EventHandler(comboBoxUnit_SelectedIndexChanged);
-					if (comboBoxUnit.SelectedIndex < 0)
+					// Reset may have emptied the list, leaving no first unit to select.
+					if (comboBoxUnit.SelectedIndex < 0 && comboBoxUnit.Items.Count > 0)
 					{
 						comboBoxUnit.SelectedIndex = 0;
                     }
