@@ -213,9 +213,9 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
         protected override void InitializeVisually()
             {
             // The refresh button shows the single "refresh" icon at index 0 of its own image list.
-            ImageList lstoNamesImageList = new ImageList();
-            lstoNamesImageList.Images.Add( (Icon)GraphicResourceManager.Current[ "refresh" ] );
-            buttonRefresh.ImageList = lstoNamesImageList;
+            ImageList lstoRefreshImageList = new ImageList();
+            lstoRefreshImageList.Images.Add( (Icon)GraphicResourceManager.Current[ "refresh" ] );
+            buttonRefresh.ImageList = lstoRefreshImageList;
             buttonRefresh.ImageIndex = 0;
             }
 
@@ -226,7 +226,6 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
         private int GetIndexOfDatabaseType( IExternalDatabaseType exdbtype )
             {
             Int32 lintIndex = 0;
-            string lstrName = exdbtype.Label;
             foreach ( IExternalDatabaseType itemexdbtype in comboBoxDatabaseType.Items)
                 {
                 // Matched by ID because the types come from a freshly built list on each refresh.
@@ -500,7 +499,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             }
 
         //////////////////////////////////////////////////////////////////////
-        private void checkBoxPreview_ChckedChanged(object sender, EventArgs e)
+        private void checkBoxPreview_CheckedChanged(object sender, EventArgs e)
             {
             RefreshDataGridPreview();
             }
@@ -516,7 +515,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             }
 
         //////////////////////////////////////////////////////////////////////
-        private void m_buttonRefresh_Click( object sender, EventArgs e )
+        private void buttonRefresh_Click( object sender, EventArgs e )
             {
             RefreshDataGridPreview();
             }
@@ -615,7 +614,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             checkBoxPreview.Size = new Size( 107, 23 );
             checkBoxPreview.TabIndex = 4;
             checkBoxPreview.Text = "Show Preview";
-            checkBoxPreview.CheckedChanged += new EventHandler( checkBoxPreview_ChckedChanged );
+            checkBoxPreview.CheckedChanged += new EventHandler( checkBoxPreview_CheckedChanged );
             // 
             // dataGridPreview
             // 
@@ -672,7 +671,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             buttonRefresh.Size = new Size( 25, 23 );
             buttonRefresh.TabIndex = 3;
             buttonRefresh.UseVisualStyleBackColor = true;
-            buttonRefresh.Click += new EventHandler( m_buttonRefresh_Click );
+            buttonRefresh.Click += new EventHandler( buttonRefresh_Click );
             // 
             // labelDatabasePath
             // 

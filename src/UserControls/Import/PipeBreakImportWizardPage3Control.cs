@@ -29,6 +29,7 @@ using Syrofen.ModelBuilder.Forms.Components;
 using Syrofen.ModelBuilder.Forms.Support;
 using Syrofen.ModelBuilder.Support;
 using Syrofen.Water.PipeBreak.Application.Import;
+using Syrofen.Water.PipeBreak.Support.Import;
 
 namespace Syrofen.Water.PipeBreak.UserControls.Import
 {
@@ -52,7 +53,6 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 		/// </summary>
 		public override bool QueryDeactivate()
 		{
-			int activeCount = 0;
 			foreach (IExternalTableLink atable in Page3ControlModel.ExternalDatabaseLink.ExternalTableLinksSelected)
 			{
 				Control invalidControl = null;
@@ -71,10 +71,6 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 				{
 					invalidControl = comboBoxKeyField;
 					invalidMessage = TextManager.Current["MBUnspecifiedKeyField"];
-				}
-				else
-				{
-					TableDataType atype = atable.TableDataType;
 				}
 				
 				if (invalidControl != null)
@@ -112,8 +108,6 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 						return false;
 					}
 				}
-
-				activeCount++;
 			}
 
 			Page3ControlModel.PostDeactivate();
@@ -167,10 +161,10 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 		/// </summary>
 		protected override void InitializeBindings()
 		{
-			IList accessors = new ArrayList();
+			IList tableFormats = new ArrayList();
 
-            accessors.Add(new DictionaryEntryEx(TextManager.Current["Tableformat_PipeBreakTable"], 0));	
-            accessors.Add(new DictionaryEntryEx(TextManager.Current["TableFormat_PipeBreakHistory"], 1));
+            tableFormats.Add(new DictionaryEntryEx(TextManager.Current["Tableformat_PipeBreakTable"], (int)TableFormatType.PipeBreakTable));	
+            tableFormats.Add(new DictionaryEntryEx(TextManager.Current["TableFormat_PipeBreakHistory"], (int)TableFormatType.PipeBreakHistory));
 
 			// The handler is detached while the data source and index are set, so initial binding
 			// does not overwrite the model's TableFormat or clear the attribute cache.
@@ -179,7 +173,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 
 			comboBoxTableFormat.DisplayMember = "Key";
 			comboBoxTableFormat.ValueMember = "Value";
-			comboBoxTableFormat.DataSource = accessors;
+			comboBoxTableFormat.DataSource = tableFormats;
 			comboBoxTableFormat.SelectedIndex = 0;
 
 			this.comboBoxTableFormat.SelectedIndexChanged += 
@@ -307,14 +301,14 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 
 			IField internalKeyField = Page3ControlModel.ExternalTableLink.InternalKeyField;
 			ArrayList arows = GetAvailableInternalKeyRows();
-			bool updatingXYOnly = true;
+			bool isInternalKeySelectable = true;
 
             // When the sync options fix the internal key to "Label" or the GIS IDs, the list holds
             // exactly that one field. It is forced onto the table link and the combo box is
             // disabled.
             if(Page3ControlModel.ExternalDatabaseLink.SyncOptions.InternalKeyField == "Label" ||
               Page3ControlModel.ExternalDatabaseLink.SyncOptions.InternalKeyField == "HMIModelingElementGISIDs") {
-                updatingXYOnly = false;
+                isInternalKeySelectable = false;
                 if (internalKeyField == null || internalKeyField.Name != Page3ControlModel.ExternalDatabaseLink.SyncOptions.InternalKeyField) {
                     Page3ControlModel.ExternalTableLink.InternalKeyField = internalKeyField = (IField)((HmArrayListRow)arows[0]).Value;
                 }
@@ -345,7 +339,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 				comboBoxInternalKeyField.Tag = null;
 				// The combo box stays disabled when there are no candidate rows or the key is
 				// fixed by the sync options.
-				comboBoxInternalKeyField.Enabled = arows.Count > 0 && updatingXYOnly;
+				comboBoxInternalKeyField.Enabled = arows.Count > 0 && isInternalKeySelectable;
 				comboBoxInternalKeyField.EndUpdate();
 			}
 		}
@@ -499,8 +493,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 			comboBoxAttribute.BeginUpdate();
 			comboBoxAttribute.SelectedIndexChanged -= new EventHandler(comboBoxAttribute_SelectedIndexChanged);
 
-			ArrayList alist = GetAvailableAttributeRows();
-			comboBoxAttribute.DataSource = alist;
+			comboBoxAttribute.DataSource = GetAvailableAttributeRows();
 			if (Page3ControlModel.ExternalFieldLink != null)
 			{
 				comboBoxAttribute.SelectedIndex = GetIndexOfAttribute(Page3ControlModel.ExternalFieldLink);
@@ -568,7 +561,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 				FieldCollection fields = null;
 
 				TableTypeRecordBase typeRecord = ((HmTableTypeArrayListRow)filteredComboboxFlyout.SelectedItem).TableTypeValue;
-                fields = Page3ControlModel.PipeBreakFields.Clone() as FieldCollection;
+                fields = Page3ControlModel.PipeBreakFields.Clone();
 
                 m_supportedAttributesFieldCollection = new FieldCollection();
                 foreach (IField afield in fields)
@@ -891,15 +884,15 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 		/// element ID fields the menu text must also match, to tell the two rows of the same field
 		/// apart.
 		/// </summary>
-		private void quickAttributeSelectionUserControl1_SelectionEnded(object sender, QuickAttributeSelectionEventArgs e)
+		private void quickAttributeSelectionUserControl_SelectionEnded(object sender, QuickAttributeSelectionEventArgs e)
 		{
-			IField ars_Field = null;
+			IField rowField = null;
 			for (int i = 0; i < comboBoxAttribute.Items.Count; i++)
 			{
-				ars_Field = (IField)((HmArrayListRow)comboBoxAttribute.Items[i]).Value;
-				if (ars_Field.Id == e.Field.Id)
+				rowField = (IField)((HmArrayListRow)comboBoxAttribute.Items[i]).Value;
+				if (rowField.Id == e.Field.Id)
 				{
-						if (ars_Field.FieldDataType == FieldDataType.ModelingElementID || ars_Field.FieldDataType == FieldDataType.DomainElementID)
+						if (rowField.FieldDataType == FieldDataType.ModelingElementID || rowField.FieldDataType == FieldDataType.DomainElementID)
 					{
 						if (e.MenuItemText == comboBoxAttribute.Items[i].ToString())
 						{
@@ -927,7 +920,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 
             // A null selection falls back to the first row.
             if(((ComboBox)sender).SelectedItem == null) {
-                ((ComboBox)sender).SelectedItem = (HmArrayListRow)((ComboBox)sender).Items[0];
+                ((ComboBox)sender).SelectedItem = ((ComboBox)sender).Items[0];
             }
 
 			int index;
@@ -1058,8 +1051,8 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 		/// </summary>
 		private void comboBoxTableFormat_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			DictionaryEntryEx acc = (DictionaryEntryEx)(comboBoxTableFormat.SelectedItem);
-			Page3ControlModel.TableFormat = (int)acc.Value;
+			DictionaryEntryEx tableFormatEntry = (DictionaryEntryEx)(comboBoxTableFormat.SelectedItem);
+			Page3ControlModel.TableFormat = (int)tableFormatEntry.Value;
 			AvailableAttributes = null;
 			m_supportedAttributesFieldCollection = null;
 			UpdateAttributeMappingTable();
@@ -1231,7 +1224,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
             this.quickAttributeSelectionUserControl.QuickAttributeButtonText = ">";
             this.quickAttributeSelectionUserControl.Size = new System.Drawing.Size(20, 20);
             this.quickAttributeSelectionUserControl.TabIndex = 8;
-            this.quickAttributeSelectionUserControl.SelectionEnded += new Syrofen.Framework.Windows.Forms.Application.QuickAttributeSelectionEndedEventHandler(this.quickAttributeSelectionUserControl1_SelectionEnded);
+            this.quickAttributeSelectionUserControl.SelectionEnded += new Syrofen.Framework.Windows.Forms.Application.QuickAttributeSelectionEndedEventHandler(this.quickAttributeSelectionUserControl_SelectionEnded);
             // 
             // labelAttribute
             // 
