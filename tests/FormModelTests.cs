@@ -109,7 +109,7 @@ namespace Syrofen.Water.PipeBreak.Tests
             m_model.DataSet.ActiveScenarioID = TestModel.FutureScenario;
 
             Assert.True(formModel.CanImport());
-            formModel.SetActivesScenario();
+            formModel.SetActiveScenario();
             Assert.Equal(TestModel.BaseScenario, m_model.DataSet.ActiveScenarioID);
             formModel.ResetActiveScenario();
             Assert.Equal(TestModel.FutureScenario, m_model.DataSet.ActiveScenarioID);

@@ -56,14 +56,14 @@ namespace Syrofen.Water.PipeBreak.Application.Alternatives
 		/// <summary>
 		/// The zoom handler may be null; ZoomToElement then returns false instead of calling it.
 		/// </summary>
-		public PipeBreakAlternativeEditorFormModel(IApplicationModel aapplicationModel, AlternativeRecordTableFormModelBase alternativeRecordTableFormModel, int alternativeiD, ZoomToElementHandler zoomToElement, IFeatureManager featureManager, IParentFormUIModel parentFormUIModel)
+		public PipeBreakAlternativeEditorFormModel(IApplicationModel aapplicationModel, AlternativeRecordTableFormModelBase alternativeRecordTableFormModel, int alternativeID, ZoomToElementHandler zoomToElement, IFeatureManager featureManager, IParentFormUIModel parentFormUIModel)
             :
 				base("PipeBreakAlternativeFormModel", aapplicationModel)
 		{
             m_featureManager = featureManager;
             m_zoomToElement = zoomToElement;
             m_AlternativeRecordTableFormModel = alternativeRecordTableFormModel;
-            m_intAlternativeId = alternativeiD;
+            m_intAlternativeId = alternativeID;
             m_parentFormUIModel = parentFormUIModel;
         }
 
@@ -125,9 +125,7 @@ namespace Syrofen.Water.PipeBreak.Application.Alternatives
 						((ISelectableTableEditorModel) editorModel).FilterContext = new TableEditorFilterContext[0];
 						((ISelectableTableEditorModel) editorModel).SortContext = new TableEditorSortContext[0];
 						((ISelectableTableEditorModel) editorModel).ApplySortFilter();
-						int alternativeID = AlternativeId;
-
-						IReportGenerator tableReportGenerator = ((PipeBreakAlternativeRecordTableEditorModel) editorModel).NewReportGenerator(alternativeID);
+						IReportGenerator tableReportGenerator = ((PipeBreakAlternativeRecordTableEditorModel) editorModel).NewReportGenerator(AlternativeId);
 						reportGenerator.ReportSections.AddRange(tableReportGenerator.ReportSections);
 					}
 				}

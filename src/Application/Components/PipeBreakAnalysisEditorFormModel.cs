@@ -30,8 +30,8 @@ namespace Syrofen.Water.PipeBreak.Application.Components
         /// Class IDs used to fetch element managers. They must match the class IDs of the pipe
         /// break analysis and conduit element types.
         /// </summary>
-        private const int PipeBreakAnalysisClassID = 153;
-        private const int ConduitClassID = 69;
+        private const int PipeBreakAnalysisClassID = (int)ModelingElementType.PipeBreakAnalysis;
+        private const int ConduitClassID = (int)ModelingElementType.IdahoPipe;
 
         private PipeTableEditorModel         m_pipeTableModel;
         private PipeBreakAnalysisListViewEditorModel m_listViewModel;
@@ -331,7 +331,7 @@ namespace Syrofen.Water.PipeBreak.Application.Components
         /// switch happens only when the analysis points to a positive ID that exists in the data
         /// set.
         /// </summary>
-        public void SetActivesScenario()
+        public void SetActiveScenario()
         {
             m_intActiveScenarioID = AssignedProject.DomainDataSet.ScenarioManager.ActiveScenarioID; 
 
@@ -348,7 +348,7 @@ namespace Syrofen.Water.PipeBreak.Application.Components
         }
 
         /// <summary>
-        /// This restores the ID saved by SetActivesScenario. If that method was never called, the
+        /// This restores the ID saved by SetActiveScenario. If that method was never called, the
         /// field still holds 0.
         /// </summary>
         public void ResetActiveScenario()
@@ -391,7 +391,7 @@ namespace Syrofen.Water.PipeBreak.Application.Components
             }
         }
         
-        private void OnAnimtationCompleted()
+        private void OnAnimationCompleted()
         {
             if (AnimationCompleted != null)
             {
@@ -448,7 +448,7 @@ namespace Syrofen.Water.PipeBreak.Application.Components
             }
             finally
             {
-                OnAnimtationCompleted(); 
+                OnAnimationCompleted(); 
             }
         }
 

@@ -25,8 +25,8 @@ namespace Syrofen.Water.PipeBreak.Application.Components
         /// <summary>
         /// Class IDs must match the pipe break group and conduit element types.
         /// </summary>
-        private const int PipeBreakGroupClassID = 152;
-        private const int ConduitClassID = 69;
+        private const int PipeBreakGroupClassID = (int)ModelingElementType.PipeBreakGroup;
+        private const int ConduitClassID = (int)ModelingElementType.IdahoPipe;
 
         private PipeBreakGroupListViewEditorModel m_listViewModel;
         private IProject                        m_assignedProject; 

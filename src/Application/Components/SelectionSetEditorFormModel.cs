@@ -39,10 +39,10 @@ namespace Syrofen.Water.PipeBreak.Application.Components
                 // current project. If there is no current domain project, this throws.
                 if (m_editorModel == null)
                 {
-                    SelectionSetElement model = new SelectionSetElement(); 
+                    SelectionSetElement selectionSetElement = new SelectionSetElement(); 
 
                     m_editorModel = new SelectionSetEditorModel((DomainApplicationModel.ProjectManager.CurrentProject as IDomainProject).DomainDataSet,
-                        CurrentNumericPresentationManager, model); 
+                        CurrentNumericPresentationManager, selectionSetElement); 
                 }
                 return m_editorModel; 
             }

@@ -45,8 +45,7 @@ namespace Syrofen.Water.PipeBreak.Application.Import
         public string GetGISIDLabel()
         {
             IFieldType fieldType = this.AssignedProject.DomainDataSet.DomainDataSetType().ModelingElementType(ModelingElementType.Junction).FieldType("HMIModelingElementGISIDs");
-            IFieldType collectionCollect = fieldType.CollectionFieldType("GISID");
-            return collectionCollect.Label;
+            return fieldType.CollectionFieldType("GISID").Label;
         }
 
 		#endregion

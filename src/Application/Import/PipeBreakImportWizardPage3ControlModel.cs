@@ -10,6 +10,7 @@ using Syrofen.ModelBuilder.Domain;
 using Syrofen.Support.Support;
 using Syrofen.Support.Library;
 using Syrofen.Framework.Security;
+using Syrofen.Water.PipeBreak.Support.Import;
 
 namespace Syrofen.Water.PipeBreak.Application.Import
 {
@@ -61,8 +62,7 @@ namespace Syrofen.Water.PipeBreak.Application.Import
         public string GetGISIDLabel()
         {
             IFieldType fieldType = this.AssignedProject.DomainDataSet.DomainDataSetType().ModelingElementType(ModelingElementType.Junction).FieldType("HMIModelingElementGISIDs");
-            IFieldType collectionCollect = fieldType.CollectionFieldType("GISID");
-            return collectionCollect.Label;
+            return fieldType.CollectionFieldType("GISID").Label;
         }
 
         public FieldCollection SupportedFieldsFor(int elementType)
@@ -164,7 +164,7 @@ namespace Syrofen.Water.PipeBreak.Application.Import
             m_fieldsPipeBreak = new FieldCollection();
             // The breaks field can only be mapped in format 0. Any other format leaves it out, and
             // the remaining fields are always offered.
-            if( TableFormat == 0)
+            if( TableFormat == (int)TableFormatType.PipeBreakTable)
             {
                 m_fieldsPipeBreak.Add(ideManager.DomainElementField("PipeBreak_Breaks","PipeBreak"));
             }

@@ -126,8 +126,8 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 
 			#region Store and Set Alternative Scenario
 
-			int syncAlternativeID = 0;
-			int pipeBreakID = 0;
+			int syncScenarioID = 0;
+			int originalPipeBreakAlternativeID = 0;
 			int originalScenarioID = 0;
 			IScenario currentScenario = null;
 
@@ -137,30 +137,30 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 			{
 				ReferenceField referenceField = new ReferenceField( AssignedProject.DomainDataSet.FieldManager.SupportElementField( "PipeBreakAnalysis_RepresentativeScenarioID", "PipeBreakAnalysis" ) as IEditField );
 
-				syncAlternativeID = (int)referenceField.GetValue( pipeBreakAnalysisID );
+				syncScenarioID = (int)referenceField.GetValue( pipeBreakAnalysisID );
 				originalScenarioID = AssignedProject.DomainDataSet.ScenarioManager.ActiveScenarioID;
 				currentScenario = AssignedProject.DomainDataSet.ScenarioManager.Element(originalScenarioID) as IScenario;
 			}
 			else
 			{
 				currentScenario = AssignedProject.DomainDataSet.ScenarioManager.Element(AssignedProject.DomainDataSet.ScenarioManager.ActiveScenarioID) as IScenario;
-				pipeBreakID = currentScenario.AlternativeID("PipeBreak");
+				originalPipeBreakAlternativeID = currentScenario.AlternativeID("PipeBreak");
 				// With no analysis ID, the active scenario is synced and then restored.
 				originalScenarioID = currentScenario.Id;
-				syncAlternativeID = originalScenarioID;
+				syncScenarioID = originalScenarioID;
 			}
 
 			if (!IsAlternativeImport)
 			{
 				// The representative scenario, or the active one when no analysis is given, is made
 				// active here.
-				AssignedProject.ScenarioManager.ActiveScenarioID = syncAlternativeID;
+				AssignedProject.ScenarioManager.ActiveScenarioID = syncScenarioID;
 			}
 			else
 			{
 				// An alternative import points the current scenario's PipeBreak alternative at the
-				// target. pipeBreakID keeps the previous value so the finally block can restore
-				// it.
+				// target. originalPipeBreakAlternativeID keeps the previous value so the finally
+				// block can restore it.
 				currentScenario.AlternativeID("PipeBreak", PipeBreakAlternativeID);
 			}
 
@@ -214,7 +214,7 @@ namespace Syrofen.Water.PipeBreak.Application.Import
 				}
 				else
 				{
-					currentScenario.AlternativeID("PipeBreak", pipeBreakID);
+					currentScenario.AlternativeID("PipeBreak", originalPipeBreakAlternativeID);
 				}
 
 				#endregion

@@ -111,9 +111,9 @@ namespace Syrofen.Water.PipeBreak.Calculations.CalculationEngine
 			input.ProjectionPeriod = Convert.ToDouble(SupportValue("PipeBreakAnalysis_ProjectionPeriod", analysisID), CultureInfo.InvariantCulture);
 			input.InterestRate = Convert.ToDouble(SupportValue("PipeBreakAnalysis_InterestRate", analysisID), CultureInfo.InvariantCulture);
 
-			ElementIdDelegate scenarioID = () => input.ScenarioID;
-			PipeGroupCollectionLengthField lengthField = new PipeGroupCollectionLengthField(m_domainDataSet, scenarioID);
-			PipeGroupCollectionBreaksField breaksField = new PipeGroupCollectionBreaksField(m_domainDataSet, scenarioID);
+			ElementIdDelegate scenarioIDDelegate = () => input.ScenarioID;
+			PipeGroupCollectionLengthField lengthField = new PipeGroupCollectionLengthField(m_domainDataSet, scenarioIDDelegate);
+			PipeGroupCollectionBreaksField breaksField = new PipeGroupCollectionBreaksField(m_domainDataSet, scenarioIDDelegate);
 			foreach (int groupID in groupIDs)
 			{
 				GroupInput group = new GroupInput();

@@ -238,7 +238,7 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
       /// </summary>
       private void Compute(bool batch)
       {
-         PipeBreakAnalysisEditorFormModel.SetActivesScenario();
+         PipeBreakAnalysisEditorFormModel.SetActiveScenario();
          AnimationFormManager.Current.StartAnimation(TextManager.Current["PipeBreakComputingAnalysis"], this);
          try
          {

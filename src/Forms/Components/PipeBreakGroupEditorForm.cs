@@ -166,14 +166,14 @@ namespace Syrofen.Water.PipeBreak.Forms.Components
       {
          SelectionSetEditorFormModel oSelectionSetEditorFormModel = PipeBreakGroupEditorFormModel.NewSelectionSetEditorFormModel();
 
-         using (SelectionSetEditorForm oPipeBreakGroupEditorForm = new SelectionSetEditorForm(oSelectionSetEditorFormModel))
+         using (SelectionSetEditorForm oSelectionSetEditorForm = new SelectionSetEditorForm(oSelectionSetEditorFormModel))
          {
             // The selection-set dialog is only shown when at least one selection set exists;
             // otherwise the user gets a warning. The form is created first either way and then
             // disposed by the using block.
             if (PipeBreakGroupEditorFormModel.HasSelectionSets())
             {
-               if (FormLibrary.ShowDialog(oPipeBreakGroupEditorForm, this, false) == DialogResult.OK)
+               if (FormLibrary.ShowDialog(oSelectionSetEditorForm, this, false) == DialogResult.OK)
                {
                   // The chosen set's id is read from the dialog's model only after an OK result.
                   // The cast assumes the "SelectionSetID" field holds a boxed int.

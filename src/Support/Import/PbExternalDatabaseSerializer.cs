@@ -38,19 +38,19 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 			try
 			{
-				var algifile = new ExternalDatabaseStorageFile("ProjectSettings", afilename);
-				var algimgr = new ExternalDatabaseStorageManager(algifile);
+				var storageFile = new ExternalDatabaseStorageFile("ProjectSettings", afilename);
+				var storageManager = new ExternalDatabaseStorageManager(storageFile);
 				
 				//register the item(s) to be serialized
-				algimgr.Register(ExternalDBConnectionManager);
+				storageManager.Register(ExternalDBConnectionManager);
 
 				// The current static import options are written next to the connections so a
 				// reload can restore them.
 				var importSettingsElement = new PipeBreakImportSettingsElement(
 					TableFormat, UseNotifications, ForCustomBreakCount, BreakCount, ForAllBreaks);
-				algimgr.Register(importSettingsElement);
+				storageManager.Register(importSettingsElement);
 
-				algimgr.Write(DefaultStorageWriteContext);
+				storageManager.Write(DefaultStorageWriteContext);
 			}
 			catch (Exception ex)
 			{
@@ -73,21 +73,21 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			if (!File.Exists(afilename))
 				return;
 
-			var algifile = new ExternalDatabaseStorageFile("ProjectSettings", afilename);
-			var algimgr = new ExternalDatabaseStorageManager(algifile);
+			var storageFile = new ExternalDatabaseStorageFile("ProjectSettings", afilename);
+			var storageManager = new ExternalDatabaseStorageManager(storageFile);
 
 			//register the item(s) to be deserialized
-			algimgr.Register(ExternalDBConnectionManager);
+			storageManager.Register(ExternalDBConnectionManager);
 			// These values are the defaults used when the file holds no import settings; they are
 			// copied back to the statics below.
 			var storageElement = new PipeBreakImportSettingsElement(0, true, true, 10, false);
-			algimgr.Register(storageElement);
+			storageManager.Register(storageElement);
 
 			Cursor.Current = Cursors.WaitCursor;
 
 			try
 			{
-				algimgr.Read();
+				storageManager.Read();
 			}
 
 			catch (Exception ex)

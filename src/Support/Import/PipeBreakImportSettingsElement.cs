@@ -18,7 +18,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         {
             m_intTableFormat = tableFormat;
             m_boolUseNotifications = useNotifications;
-            m_boolCustoMBreakCount = useCustomBreakCount;
+            m_boolCustomBreakCount = useCustomBreakCount;
             m_intBreakCount = breakCount;
             m_boolAllBreaks = useAllBreaks;
         }
@@ -89,11 +89,11 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         {
             get
             {
-                return m_boolCustoMBreakCount;
+                return m_boolCustomBreakCount;
             }
             set
             {
-                m_boolCustoMBreakCount = value;
+                m_boolCustomBreakCount = value;
             }
         }
 
@@ -173,7 +173,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         #region Member Variables
         private int m_intTableFormat;
         private bool m_boolUseNotifications;
-        private bool m_boolCustoMBreakCount;
+        private bool m_boolCustomBreakCount;
         private int m_intBreakCount;
         private bool m_boolAllBreaks;
         #endregion

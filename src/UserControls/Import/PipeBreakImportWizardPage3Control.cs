@@ -561,7 +561,7 @@ namespace Syrofen.Water.PipeBreak.UserControls.Import
 				FieldCollection fields = null;
 
 				TableTypeRecordBase typeRecord = ((HmTableTypeArrayListRow)filteredComboboxFlyout.SelectedItem).TableTypeValue;
-                fields = Page3ControlModel.PipeBreakFields.Clone();
+                fields = Page3ControlModel.PipeBreakFields.Clone() as FieldCollection;
 
                 m_supportedAttributesFieldCollection = new FieldCollection();
                 foreach (IField afield in fields)
