@@ -47,7 +47,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			IDomainProject aproject,
 			StatusManager astatusmgr,
 			IYesNoToAllPrompt yesNoToAllForm,
-			IMessageQuestionHandler messageHamder,
+			IMessageQuestionHandler messageHandler,
 			ISyrofenArcGisHelper arcGisHelper,
 			TableFormatType tableFormat,
 			bool useNotifications,
@@ -63,7 +63,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 			bool dummy;
 
-			return SynchronizeModel( aproject, astatusmgr, yesNoToAllForm, messageHamder, arcGisHelper, out dummy );
+			return SynchronizeModel( aproject, astatusmgr, yesNoToAllForm, messageHandler, arcGisHelper, out dummy );
 		}
 
 		/// <summary>
@@ -154,8 +154,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 				// on new elements in bulk load state.
 				if ( ModelBoundingBoxUpdateNeeded )
 				{
-					IDataSourceConnection dsKbase = (IDataSourceConnection)DataSet.DomainDataSetManager.DataSource;
-					dsKbase.UpdateCaches( new CompactOperationContext( CompactOperationTask.UpdateModelBoundingBox ) );
+					IDataSourceConnection dataSource = (IDataSourceConnection)DataSet.DomainDataSetManager.DataSource;
+					dataSource.UpdateCaches( new CompactOperationContext( CompactOperationTask.UpdateModelBoundingBox ) );
 				}
 	
 				// Bulk state must be left even when SynchronizePipes throws, or the data set would
@@ -241,17 +241,10 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 					continue;
 				}
 
-				// Always starts true so the sorted list is built; it is reset from the geometry
-				// map count right after.
-				bool hasSpatialData = true;
-				SortedList sortedElements = null;
-				if ( hasSpatialData )
-				{
-					sortedElements = GetPipesSortedByDistance( pipeGeomMap );
+				SortedList sortedElements = GetPipesSortedByDistance( pipeGeomMap );
 
-					// This means there was no spatial data.
-					hasSpatialData = pipeGeomMap.Count > 0;
-				}
+				// This means there was no spatial data.
+				bool hasSpatialData = pipeGeomMap.Count > 0;
 
 				IDatabaseRecordAccessor exdb = ExternalDatabaseLink.ExternalDatabaseType as IDatabaseRecordAccessor;
 
@@ -277,11 +270,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
 					if ( hasSpatialData )
 					{
-						object currentObject = sortedElements.GetByIndex( nCurElement );
-
-						bool foundRecord = exdb.Find( currentObject );
-
-						if ( !foundRecord )
+						if ( !exdb.Find( sortedElements.GetByIndex( nCurElement ) ) )
 						{
 							// A record with no match only counts as an add when no filter is in
 							// effect, since a filter can explain its absence.
@@ -591,7 +580,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 				}
 
 				// Update only the first one.
-				domainElement = (IDomainElement)pipes[ 0 ];
+				domainElement = pipes[ 0 ];
 
 				if ( pipes.Count == 1)
 				{

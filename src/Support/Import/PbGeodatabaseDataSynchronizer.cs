@@ -32,7 +32,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 		/// the synchronize that follows.
 		/// </summary>
 		public bool SynchronizeModel(IDomainProject aproject, StatusManager astatusmgr, IYesNoToAllPrompt yesNoToAllForm,
-			IMessageQuestionHandler messageHamder, ISyrofenArcGisHelper arcGisHelper, TableFormatType tableFormat,
+			IMessageQuestionHandler messageHandler, ISyrofenArcGisHelper arcGisHelper, TableFormatType tableFormat,
 			bool useNotifications, bool useCustomBreakCount, int breakCount, bool useAllBreaks)
 		{
 			m_tableFormat = tableFormat;
@@ -42,7 +42,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			m_useAllBreaks = useAllBreaks;
 
 			bool controlsModified;
-			return SynchronizeModel(aproject, astatusmgr, yesNoToAllForm, messageHamder, arcGisHelper, out controlsModified);
+			return SynchronizeModel(aproject, astatusmgr, yesNoToAllForm, messageHandler, arcGisHelper, out controlsModified);
 		}
 
 		public override bool SynchronizeModel(IDomainProject aproject, StatusManager astatusmgr, IYesNoToAllPrompt yesNoToAllprompt,
@@ -118,8 +118,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 				if (ModelBoundingBoxUpdateNeeded)
 				{
 					var dataSource = DataSet.DomainDataSetManager.DataSource as IDataSourceConnection;
-					CompactOperationContext dataSourceCompactContext = new CompactOperationContext(new CompactOperationTask[] { CompactOperationTask.UpdateBoundingBoxCache });
-					dataSource.UpdateCaches(dataSourceCompactContext);
+					dataSource.UpdateCaches(new CompactOperationContext(CompactOperationTask.UpdateBoundingBoxCache));
 				}
 
 				if(BulkInsertModeEntered)
@@ -352,8 +351,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 							// counts them.
 							foreach (IModelingElement elem in pipesWithInternalKey) //we have to add them to the created count because IsReferenceDomain will be inherently false
 							{
-								IDomainElement pipeToSyncAddedPrompt2 = (IDomainElement)elem;
-								DomainElementsAdded.Add(pipeToSyncAddedPrompt2.Id);
+								IDomainElement restoredPipe = (IDomainElement)elem;
+								DomainElementsAdded.Add(restoredPipe.Id);
 							}
 						}
 					}
@@ -444,29 +443,29 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 			{
 				foreach (IModelingElement elem in pipesWithInternalKey) //There is only one currently, but leaving open for multipipe modification in a single row someday...
 				{
-					IDomainElement pipeToSyncAddedPrompt1 = (IDomainElement)elem;
-					elementIDs.Add(pipeToSyncAddedPrompt1.Id, pipeCreated);
-					MarkElementRecordProcessed(pipeToSyncAddedPrompt1.Id);
+					IDomainElement existingPipe = (IDomainElement)elem;
+					elementIDs.Add(existingPipe.Id, pipeCreated);
+					MarkElementRecordProcessed(existingPipe.Id);
 
 					// In history format each row for an existing pipe is one break, so a pipe seen
 					// in 3 rows ends with a count of 3.
 					if(TableFormat == TableFormatType.PipeBreakHistory)
 					{
-						if(!PipeIDLabelMap.ContainsKey(pipeToSyncAddedPrompt1.Id))
+						if(!PipeIDLabelMap.ContainsKey(existingPipe.Id))
 						{
-							PipeIDLabelMap.Add(pipeToSyncAddedPrompt1.Id, label);
+							PipeIDLabelMap.Add(existingPipe.Id, label);
 						}
 
-						if(!PipeBreakCountMap.ContainsKey(pipeToSyncAddedPrompt1.Id))
+						if(!PipeBreakCountMap.ContainsKey(existingPipe.Id))
 						{
-							PipeBreakCountMap.Add(pipeToSyncAddedPrompt1.Id, 0);
+							PipeBreakCountMap.Add(existingPipe.Id, 0);
 						}
 
-						PipeBreakCountMap[pipeToSyncAddedPrompt1.Id] = PipeBreakCountMap[pipeToSyncAddedPrompt1.Id] + 1;
+						PipeBreakCountMap[existingPipe.Id] = PipeBreakCountMap[existingPipe.Id] + 1;
 					}
 				}
 
-				pipe = (IDomainElement)pipesWithInternalKey[0]; //the first of what might be many pipes with this label
+				pipe = pipesWithInternalKey[0]; //the first of what might be many pipes with this label
 
 				if (pipesWithInternalKey.Count == 1)
 				{

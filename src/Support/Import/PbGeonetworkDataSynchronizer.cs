@@ -39,7 +39,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         public bool SynchronizeModel( IDomainProject           aproject,
                                       StatusManager            astatusmgr,
                                       IYesNoToAllPrompt        yesNoToAllForm, 
-                                      IMessageQuestionHandler  messageHamder,
+                                      IMessageQuestionHandler  messageHandler,
                                       ISyrofenArcGisHelper     arcGisHelper,
                                       TableFormatType          tableFormat,
                                       bool                     useNotifications,
@@ -55,7 +55,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
 
             bool controlsModified = false;
 
-            return SynchronizeModel( aproject, astatusmgr, yesNoToAllForm, messageHamder, 
+            return SynchronizeModel( aproject, astatusmgr, yesNoToAllForm, messageHandler, 
                                      arcGisHelper, out controlsModified  );
         }
 
@@ -138,8 +138,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                 if( ModelBoundingBoxUpdateNeeded )
                 {
                     IDataSourceConnection dataSource = (IDataSourceConnection)DataSet.DomainDataSetManager.DataSource;
-                    CompactOperationContext context = new CompactOperationContext( CompactOperationTask.UpdateCaches );
-                    dataSource.UpdateCaches( context );
+                    dataSource.UpdateCaches( new CompactOperationContext( CompactOperationTask.UpdateCaches ) );
                 }
                 if( BulkInsertModeEntered )
                 {
@@ -340,8 +339,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                                                 out IDictionary<int, bool> elementIDs )
         {
             bool changed = false;
-            bool changed2 = false;
-            bool bHasNonNullGeo = false;
+            bool geometryChanged = false;
+            bool bNeedsRedraw = false;
             IDomainElement pipe = null;
             SyncResult retval = SyncResult.PipeAdded;
             elementIDs = new Dictionary<int, bool>( 1 );
@@ -349,7 +348,7 @@ namespace Syrofen.Water.PipeBreak.Support.Import
             operation = SyncElementOperation.Ignore;
 
             // Check the key of the record for blank values.
-            object val = ((IDatabaseFieldValueAccessor)ExternalDatabaseLink.ExternalDatabaseType).GetFieldValue( tableLink.KeyField );
+            object val = ExternalDatabaseLink.ExternalDatabaseType.GetFieldValue( tableLink.KeyField );
             // A null field value would throw here. Only an empty string counts as a blank key.
             string strKey = val.ToString( );
             if( string.Empty == strKey )
@@ -404,9 +403,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                         {
                             bAdded = true;
                             operation = SyncElementOperation.Restore;
-                            foreach( IDomainElement pipe2 in pipes )
+                            foreach( IDomainElement restoredPipe in pipes )
                             {
-                                DomainElementsAdded.Add( pipe2.Id, pipe2.IsUsingDefaultLabel );
+                                DomainElementsAdded.Add( restoredPipe.Id, restoredPipe.IsUsingDefaultLabel );
                             }
                         }
                     }
@@ -501,28 +500,28 @@ namespace Syrofen.Water.PipeBreak.Support.Import
             }
             else
             {
-                foreach( IDomainElement pipe2 in pipes )
+                foreach( IDomainElement existingPipe in pipes )
                 {
                     // The second argument is bAdded, which is true only when the pipe was restored
                     // from a deleted GIS ID.
-                    elementIDs.Add( pipe2.Id, bAdded );
-                    MarkElementRecordProcessed( pipe2.Id );
+                    elementIDs.Add( existingPipe.Id, bAdded );
+                    MarkElementRecordProcessed( existingPipe.Id );
 
                     #region pipe break counter
 
                     if( TableFormat == TableFormatType.PipeBreakHistory )
                     {
-                        if( !PipeIDLabelMap.ContainsKey( pipe2.Id ) )
+                        if( !PipeIDLabelMap.ContainsKey( existingPipe.Id ) )
                         {
-                            PipeIDLabelMap.Add( pipe2.Id, strKey );
+                            PipeIDLabelMap.Add( existingPipe.Id, strKey );
                         }
                         // Example: three history rows with the same key give that pipe a count of
                         // 3. Only matched existing pipes are counted, not pipes added in this run.
-                        if( !PipeBreakCountMap.ContainsKey( pipe2.Id ) )
+                        if( !PipeBreakCountMap.ContainsKey( existingPipe.Id ) )
                         {
-                            PipeBreakCountMap.Add( pipe2.Id, 0 );
+                            PipeBreakCountMap.Add( existingPipe.Id, 0 );
                         }
-                        PipeBreakCountMap[ pipe2.Id ]++;
+                        PipeBreakCountMap[ existingPipe.Id ]++;
                     }
                     #endregion
                 }
@@ -568,9 +567,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                             default:
                                 try
                                 {
-                                    if( SetTopology( pipe, pipe.DomainElementTypeID, startIDInt, stopIDInt, ref bHasNonNullGeo ) )
+                                    if( SetTopology( pipe, pipe.DomainElementTypeID, startIDInt, stopIDInt, ref bNeedsRedraw ) )
                                     {
-                                        if( bHasNonNullGeo )
+                                        if( bNeedsRedraw )
                                         {
                                             elementIDs[ pipe.Id ] = true;
                                         }
@@ -610,31 +609,31 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                 // permission, and existing pipes need update permission.
                 if( ( ExternalDatabaseLink.SyncOptions.AddElements & bAdded || ExternalDatabaseLink.SyncOptions.UpdateElements ) )
                 {
-                    bool hasInternalKeyField = ExternalDatabaseLink.SyncOptions.InternalKeyField == HmModelingElement.GISIDCollectionPropertyName;
+                    bool isInternalKeyGISID = ExternalDatabaseLink.SyncOptions.InternalKeyField == HmModelingElement.GISIDCollectionPropertyName;
                     if( pipes.Count > 1 )
                     {
                         // 1:N mappings are disallowed here, because they cause n database sheets to attempt to write to one domain element.
-                        if( !hasInternalKeyField || !ExternalDatabaseLink.SyncOptions.CascadeUpdatesOnOneToManyMappings )
+                        if( !isInternalKeyGISID || !ExternalDatabaseLink.SyncOptions.CascadeUpdatesOnOneToManyMappings )
                         {
                             return SyncResult.OneToManyAppliedToIndividualGISID;
                         }
                     }
 
-                    foreach( IDomainElement pipe2 in pipes )
+                    foreach( IDomainElement pipeToSync in pipes )
                     {
                         if( bAdded )
                         {
-                            ShouldUpdateRecordAnswersMap[ pipe2.Id ] = true;
+                            ShouldUpdateRecordAnswersMap[ pipeToSync.Id ] = true;
                         }
                         // This is the check during /updates/ of the parent design conditions
-                        if( !hasInternalKeyField || IsFirstGISIDForElement( pipe2.Id, strKey ) )
+                        if( !isInternalKeyGISID || IsFirstGISIDForElement( pipeToSync.Id, strKey ) )
                         {
-                            SyncFieldLinksIn( tableLink, databaseAccessor, strKey, pipe2.Id, ref changed );
+                            SyncFieldLinksIn( tableLink, databaseAccessor, strKey, pipeToSync.Id, ref changed );
                             if( changed && !bAdded )
                             {
                                 operation = SyncElementOperation.Update;
-                                DomainElementsModified.Add( pipe2.Id, pipe2.IsUsingDefaultLabel );
-                                elementIDs[ pipe2.Id ] = true;
+                                DomainElementsModified.Add( pipeToSync.Id, pipeToSync.IsUsingDefaultLabel );
+                                elementIDs[ pipeToSync.Id ] = true;
                             }
                         }
                     }
@@ -642,8 +641,8 @@ namespace Syrofen.Water.PipeBreak.Support.Import
                     {
                         // Geometry is synced only for a single match. With several matches the
                         // method returns the one-to-many result below.
-                        SynchronizePipeGeometry( tableLink, geomap, databaseAccessor, pipe, operation == SyncElementOperation.Add, ref changed2 );
-                        if( changed2 )
+                        SynchronizePipeGeometry( tableLink, geomap, databaseAccessor, pipe, operation == SyncElementOperation.Add, ref geometryChanged );
+                        if( geometryChanged )
                         {
                             elementIDs[ pipe.Id ] = true;
 
@@ -691,9 +690,9 @@ namespace Syrofen.Water.PipeBreak.Support.Import
             serializer.SerializeManager( file );
             serializer = new PbExternalDatabaseSerializer( null, project, false, arcGisHelper );
             serializer.DeserializeManager( file );
-            IExternalDatabaseLink newTableLinks = (IExternalDatabaseLink)serializer.ExternalDBConnectionManager.Connections[ 0 ];
+            IExternalDatabaseLink newConnection = (IExternalDatabaseLink)serializer.ExternalDBConnectionManager.Connections[ 0 ];
             System.IO.File.Delete( file );
-            return newTableLinks;
+            return newConnection;
         }
         #endregion
 

@@ -33,6 +33,6 @@ namespace Syrofen.Water.PipeBreak.Support.Import
         /// useAllBreaks selects whether every break record is used. The result reports whether the
         /// synchronization succeeded.
         /// </summary>
-        bool SynchronizeModel(IDomainProject aproject, StatusManager astatusmgr, IYesNoToAllPrompt yesNoToAllForm, IMessageQuestionHandler messageHamder, ISyrofenArcGisHelper arcGisHelper, TableFormatType tableFormat, bool useNotifications , bool useCustomBreakCount , int breakCount,  bool useAllBreaks);
+        bool SynchronizeModel(IDomainProject aproject, StatusManager astatusmgr, IYesNoToAllPrompt yesNoToAllForm, IMessageQuestionHandler messageHandler, ISyrofenArcGisHelper arcGisHelper, TableFormatType tableFormat, bool useNotifications , bool useCustomBreakCount , int breakCount,  bool useAllBreaks);
     }
 }
