@@ -128,7 +128,7 @@ namespace Syrofen.Water.PipeBreak.Domain
         /// </summary>
         private object GetPipesForGroup(int id)
         {
-            IDomainElementManager manager = DomainDataSet.DomainElementManager(69);
+            IDomainElementManager manager = DomainDataSet.DomainElementManager((int)ModelingElementType.IdahoPipe);
             IField field = manager.DomainElementField("PipeBreak_PipeBreakGroupID", "PipeBreak");
             FilterContextCollection filterContexts = new FilterContextCollection();
             filterContexts.Add(field, ComparisonOperator.Equal, id);
@@ -136,7 +136,7 @@ namespace Syrofen.Water.PipeBreak.Domain
             HmIDCollection pipes = null;
             try
             {
-                elements = (HmIDCollection)((ISelectableManager)manager).SelectElementIDs(new SortContextCollection(), filterContexts);
+                elements = (HmIDCollection)manager.SelectElementIDs(new SortContextCollection(), filterContexts);
                 pipes = new HmIDCollection(elements.Count);
                 for (int i = 0; i < elements.Count; i++)
                 {
@@ -161,12 +161,12 @@ namespace Syrofen.Water.PipeBreak.Domain
         /// </summary>
         private void SetGroupIDForPipes(int pipeBreakGroupID, HmIDCollection ids)
         {
-            IField labelField = DomainDataSet.FieldManager.ModelingElementField("Label", ModelingElementType.DomainElement, 152);
+            IField labelField = DomainDataSet.FieldManager.ModelingElementField("Label", ModelingElementType.DomainElement, (int)ModelingElementType.PipeBreakGroup);
             ReferenceField groupField = new ReferenceField(DomainDataSet.FieldManager.DomainElementField("PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe") as IEditField);
             CompositeUndoableAction compositeUndoableAction = UndoManager.NewCompositeUndoableAction(TextManager.Current["PipeGroupCollectionEdit", pipeBreakGroupID.ToString(), (string)labelField.GetValue(pipeBreakGroupID)]);
             for (int i = 0; i < ids.Count; i++)
             {
-                UndoableDomainFieldModifiedAction undoableAction = new UndoableDomainFieldModifiedAction(69, ids[i], groupField as IEditField, pipeBreakGroupID, DomainDataSet);
+                UndoableDomainFieldModifiedAction undoableAction = new UndoableDomainFieldModifiedAction((int)ModelingElementType.IdahoPipe, ids[i], groupField as IEditField, pipeBreakGroupID, DomainDataSet);
                 undoableAction.DoAction(compositeUndoableAction);
                 compositeUndoableAction.AddAction(undoableAction);
             }

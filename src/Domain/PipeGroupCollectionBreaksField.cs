@@ -102,18 +102,18 @@ namespace Syrofen.Water.PipeBreak.Domain
 			IDomainElementManager ideManager = this.DomainDataSet.DomainElementManager( (int)ModelingElementType.IdahoPipe);
 			IScenario scenario = this.DomainDataSet.ScenarioManager.Element(this.ScenarioIDDelegate()) as IScenario;
 			int intTopologyPropertyGroupID = scenario.AlternativeID("HMIActiveTopology");
-			int intPressurePipePropertyGroupID = scenario.AlternativeID("PipeBreak");
+			int intPipeBreakPropertyGroupID = scenario.AlternativeID("PipeBreak");
 			
 			IField isActiveField = this.DomainDataSet.FieldManager.AlternativeField("HMIActiveTopologyIsActive", "HMIActiveTopology","IdahoPipe", intTopologyPropertyGroupID);
-			IField breaksField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_Breaks", "PipeBreak", "IdahoPipe", intPressurePipePropertyGroupID);
-			IField pbGroupIDField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe", intPressurePipePropertyGroupID);
+			IField breaksField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_Breaks", "PipeBreak", "IdahoPipe", intPipeBreakPropertyGroupID);
+			IField pbGroupIDField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe", intPipeBreakPropertyGroupID);
 
 			// Only active pipes whose group id equals id are counted. A group with no matching
 			// pipes gives 0.
 			FilterContextCollection filters = new FilterContextCollection();
 			
 			filters.Add(isActiveField, ComparisonOperator.Equals, true);
-			filters.Add(pbGroupIDField, ComparisonOperator.Equals, (int)id);
+			filters.Add(pbGroupIDField, ComparisonOperator.Equals, id);
 
 			HmIDCollection ids = null;
 			int intBreaks = 0;

@@ -125,14 +125,14 @@ namespace Syrofen.Water.PipeBreak.Domain
 			// WorkingUnitIndex assignment makes the summed lengths come back unitless.
 			IScenario scenario = this.DomainDataSet.ScenarioManager.Element(this.ScenarioIDDelegate()) as IScenario;
 			int intTopologyPropertyGroupID = scenario.AlternativeID("HMIActiveTopology");
-			int intPressurePipePropertyGroupID = scenario.AlternativeID("PipeBreak");
+			int intPipeBreakPropertyGroupID = scenario.AlternativeID("PipeBreak");
 			
 			IField isActiveField = this.DomainDataSet.FieldManager.AlternativeField("HMIActiveTopologyIsActive", "HMIActiveTopology","IdahoPipe", intTopologyPropertyGroupID);
-			IField pbGroupIDField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe", intPressurePipePropertyGroupID);
+			IField pbGroupIDField = this.DomainDataSet.FieldManager.AlternativeField("PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe", intPipeBreakPropertyGroupID);
 			
 			FilterContextCollection filters = new FilterContextCollection();
 			filters.Add(isActiveField, ComparisonOperator.Equals, true);
-			filters.Add(pbGroupIDField, ComparisonOperator.Equals, (int)id);
+			filters.Add(pbGroupIDField, ComparisonOperator.Equals, id);
 
 			IDomainElementManager ideManager = this.DomainDataSet.DomainElementManager((int) ModelingElementType.IdahoPipe);
 

@@ -36,9 +36,9 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Alternatives
 			// The title uses the alternative's own label, read through the alternative "Label"
 			// field for elementId. The ID is formatted with the invariant culture so it doesn't
 			// change with locale.
-			IField tempField = Manager.DomainDataSet.FieldManager.ModelingElementField("Label", ModelingElementType.Alternative, 0);
-			string tempLabel = (string)tempField.GetValue(elementId);
-            string title = TextManager.Anglicize(TextManager.Current["AlternativeEditorModelLabel", Label, elementId.ToString(CultureInfo.InvariantCulture), tempLabel]);
+			IField labelField = Manager.DomainDataSet.FieldManager.ModelingElementField("Label", ModelingElementType.Alternative, 0);
+			string alternativeLabel = (string)labelField.GetValue(elementId);
+            string title = TextManager.Anglicize(TextManager.Current["AlternativeEditorModelLabel", Label, elementId.ToString(CultureInfo.InvariantCulture), alternativeLabel]);
 
 			IReportGenerator reportGenerator = new XtraReportGenerator(Name, title, elementId);
 			ITableReportSection alternativeReportSection = new XtraReportCollectionSection(Name, title, reportGenerator, this);
@@ -59,8 +59,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Alternatives
 
         public ReportSectionCollection NewElementResultsReportSection(HmIDCollection ids)
         {
-            ReportSectionCollection reportSections = new ReportSectionCollection();
-            return reportSections;
+            return new ReportSectionCollection();
         }
 
     	public System.Collections.IList ReportFieldDefinitions()

@@ -84,9 +84,9 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
         public override FieldDataType FieldDataType { get { return FieldDataType.ElementID; } }
     }
 
-    public class PipeBreakGroupCollectionLabelFieldDefintion : PipeBreakGroupCollectionFieldDefinitionBase
+    public class PipeBreakGroupCollectionLabelFieldDefinition : PipeBreakGroupCollectionFieldDefinitionBase
     {
-        public PipeBreakGroupCollectionLabelFieldDefintion(IElementEditorModel aeditormodel) : base(aeditormodel) { }
+        public PipeBreakGroupCollectionLabelFieldDefinition(IElementEditorModel aeditormodel) : base(aeditormodel) { }
 
         public override object GetValueAt(int aposition)
         {

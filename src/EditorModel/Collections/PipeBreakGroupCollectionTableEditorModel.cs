@@ -38,7 +38,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 	public class PipeBreakGroupCollectionTableEditorModel
 		: SelectableHmIDCollectionReadOnlyTableEditorModelBase, IDomainElementEditorModel
 	{
-		private const int PipeElementTypeID = 69;
+		private const int PipeElementTypeID = (int)ModelingElementType.IdahoPipe;
 
 		private IDomainDataSet m_domainDataSet;
 
@@ -96,10 +96,10 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 				pipeHashtable.Add( HmIDCollection[i], true );
 			}
 
-			IDictionary<int, bool> tempHashTable = new Dictionary<int, bool>( ids.Count );
+			IDictionary<int, bool> newIdsHashtable = new Dictionary<int, bool>( ids.Count );
 			for ( int i = 0; i < ids.Count; i++ )
 			{
-				tempHashTable.Add( ids[i], true );
+				newIdsHashtable.Add( ids[i], true );
 			}
 
 			var pipeToPipeGroupReferenceField = new ReferenceField( DomainDataSet.FieldManager.DomainElementField( "PipeBreak_PipeBreakGroupID", "PipeBreak", "IdahoPipe" ) as IEditField );
@@ -108,7 +108,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 			// reference is set to 0. For example, group {5, 7} with ids {7, 9} clears pipe 5.
 			for ( int i = 0; i < HmIDCollection.Count; i++ )
 			{
-				if ( !tempHashTable.ContainsKey( HmIDCollection[i] ) )
+				if ( !newIdsHashtable.ContainsKey( HmIDCollection[i] ) )
 				{
 					pipeToPipeGroupReferenceField.SetValue( HmIDCollection[i], 0 );
 				}
@@ -124,7 +124,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 				if ( DomainDataSet.DomainElementTypeID( ids[i] ) == PipeElementTypeID )
 				{
 					// A pipe that was already in the group is kept once. Removing it from
-					// tempHashTable stops a repeated id from being added twice.
+					// newIdsHashtable stops a repeated id from being added twice.
 					if ( !pipeHashtable.ContainsKey( ids[i] ) )
 					{
 						int previousPipeGroupId = (int)pipeToPipeGroupReferenceField.GetValue( ids[i] );
@@ -136,10 +136,10 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 					}
 					else
 					{
-						if ( tempHashTable.ContainsKey( ids[i] ) )
+						if ( newIdsHashtable.ContainsKey( ids[i] ) )
 						{
 							HmIDCollection.Add( ids[i] );
-							tempHashTable.Remove( ids[i] );
+							newIdsHashtable.Remove( ids[i] );
 						}
 					}
 				}
@@ -286,7 +286,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 				return;
 			}
 
-			FieldDefinitions.Add( new PipeBreakGroupCollectionLabelFieldDefintion( this ) );
+			FieldDefinitions.Add( new PipeBreakGroupCollectionLabelFieldDefinition( this ) );
 			FieldDefinitions.Add( new PipeBreakGroupCollectionIDFieldDefinition( this ) );
 		}
 
@@ -417,14 +417,14 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 						//the string to the enumerated value.
 						if (myAttribute.FieldDataType == FieldDataType.Enumerated)
 						{
-							IEnumeratedMember[] ary = ((IEnumeratedField)myAttribute).GetEnumeratedMembers();
-							enumNames = new string[ary.Length];
-							enumValues = new int[ary.Length];
+							IEnumeratedMember[] enumeratedMembers = ((IEnumeratedField)myAttribute).GetEnumeratedMembers();
+							enumNames = new string[enumeratedMembers.Length];
+							enumValues = new int[enumeratedMembers.Length];
 
-							for (int j = 0; j < ary.Length; ++j)
+							for (int j = 0; j < enumeratedMembers.Length; ++j)
 							{
-								enumNames[j] = ary[j].Label;
-								enumValues[j] = ary[j].EnumerationValue;
+								enumNames[j] = enumeratedMembers[j].Label;
+								enumValues[j] = enumeratedMembers[j].EnumerationValue;
 							}
 						}
 						SortContext sortContext = new SortContext(myAttribute, myContext.SortOrder, 

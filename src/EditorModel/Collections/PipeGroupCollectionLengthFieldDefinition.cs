@@ -28,8 +28,8 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 		/// </summary>
 		protected override object GetAttributeValue(int aid) 
 		{
-			int myRetVal = ((PipeGroupCollectionTableEditorModel)EditorModel).GroupElementIdAt(aid);
-			return (base.GetAttributeValue(myRetVal));
+			int groupElementID = ((PipeGroupCollectionTableEditorModel)EditorModel).GroupElementIdAt(aid);
+			return (base.GetAttributeValue(groupElementID));
 		}
 	}
 }

@@ -59,8 +59,8 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
         /// </summary>
         public int GroupElementIdAt(int aposition)
         {
-            ReferenceField element = new ReferenceField(CollectionFieldListManager.Field("PipeGroupCollection_PipeBreakGroupID") as IEditField);
-            return (int)element.GetValue(aposition);
+            ReferenceField groupField = new ReferenceField(CollectionFieldListManager.Field("PipeGroupCollection_PipeBreakGroupID") as IEditField);
+            return (int)groupField.GetValue(aposition);
         }
 
         /// <summary>
@@ -204,26 +204,26 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
         /// </summary>
         private void UpdatePipeBreakGroupCollection(HmIDCollection elementIDs)
         {
-            ReferenceField groupElement = new ReferenceField(this.CollectionFieldListManager.Field("PipeGroupCollection_PipeBreakGroupID") as IEditField);
+            ReferenceField groupField = new ReferenceField(this.CollectionFieldListManager.Field("PipeGroupCollection_PipeBreakGroupID") as IEditField);
             IDictionary<int, Pair> dictionary = new Dictionary<int, Pair>(this.Count);
             for (int i = 0; i < this.Count; i++)
             {
-                dictionary.Add((int)groupElement.GetValue(i), new Pair(this.DomainProject.DomainDataSet.Exists((int)groupElement.GetValue(i)), i));
+                dictionary.Add((int)groupField.GetValue(i), new Pair(this.DomainProject.DomainDataSet.Exists((int)groupField.GetValue(i)), i));
             }
-            List<int> index = new List<int>(this.Count);
+            List<int> positionsToDelete = new List<int>(this.Count);
             foreach (KeyValuePair<int, Pair> kvp in dictionary)
             {
                 if (!(bool)kvp.Value.Key)
                 {
-                    index.Add((int)kvp.Value.Value);
+                    positionsToDelete.Add((int)kvp.Value.Value);
                 }
             }
             // Positions are deleted from highest to lowest so earlier deletions don't shift the
             // rest. For example, deleting 2, 5 and 7 goes 7, 5, 2.
-            index.Sort();
-            for (int i = index.Count - 1; i > -1; i--)
+            positionsToDelete.Sort();
+            for (int i = positionsToDelete.Count - 1; i > -1; i--)
             {
-                this.CollectionFieldListManager.Delete(index[i]);
+                this.CollectionFieldListManager.Delete(positionsToDelete[i]);
             }
             for (int i = 0; i < elementIDs.Count; i++)
             {
@@ -232,7 +232,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
                 if (!dictionary.ContainsKey(elementIDs[i]))
                 {
                     int rIndex = this.CollectionFieldListManager.Add();
-                    groupElement.SetValue(rIndex, elementIDs[i]);
+                    groupField.SetValue(rIndex, elementIDs[i]);
                 }
             }
             // Element indices are rebuilt after the adds and deletes, before listeners are told to
@@ -329,9 +329,9 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Collections
 
         private void PipeBreakGroup_ElementsChanged(object sender, DomainElementsChangedEventArgs e)
         {
-            // Only changes to element type 152 reach this table. Added, deleted and renamed
+            // Only changes to pipe break groups reach this table. Added, deleted and renamed
             // elements rebuild the rows, and a refresh only redraws them.
-            if (e.ElementTypeID == 152)
+            if (e.ElementTypeID == (int)ModelingElementType.PipeBreakGroup)
             {
                 switch (e.ElementChangeType)
                 {

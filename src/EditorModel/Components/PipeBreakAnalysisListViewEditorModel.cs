@@ -24,10 +24,10 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Components
         private IList m_listColumnDefinitions;
 
         /// <summary>
-        /// The element type is passed as the fixed value 153 rather than taken from a parameter, so
-        /// this model only ever lists that one type.
+        /// The element type is passed as the fixed PipeBreakAnalysis type rather than taken from a
+        /// parameter, so this model only ever lists that one type.
         /// </summary>
-        public PipeBreakAnalysisListViewEditorModel(IModelingElementManager manager, NumericPresentationManager npm, DomainElementEventChannel channel, UndoManager undomanager, IDomainProject project) : base("PipeBreakAnalysis", 153, manager, npm, channel, undomanager, project)
+        public PipeBreakAnalysisListViewEditorModel(IModelingElementManager manager, NumericPresentationManager npm, DomainElementEventChannel channel, UndoManager undomanager, IDomainProject project) : base("PipeBreakAnalysis", (int)ModelingElementType.PipeBreakAnalysis, manager, npm, channel, undomanager, project)
         {
             InitializeColumnDefinitions();
         }

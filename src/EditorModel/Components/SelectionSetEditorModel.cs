@@ -25,13 +25,13 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Components
 
         protected override void InitializeFieldDefinitions()
         {
-            IAttributeDefinition field;
+            IAttributeDefinition attributeDefinition;
             IField model;
 
             // The definition is not bound to any domain field. Its value is read from and written
             // to the SelectionSetID property of Element.
-            field = new DisconnectedAttributeDefinition("SelectionSetID", typeof(int), string.Empty, Unit.None, ChoiceValidaterFactory.Current.None(), "SelectionSetIDLabel", string.Empty, string.Empty, 0);
-            model = new ObjectAttributeModel(field, Element, "SelectionSetID");
+            attributeDefinition = new DisconnectedAttributeDefinition("SelectionSetID", typeof(int), string.Empty, Unit.None, ChoiceValidaterFactory.Current.None(), "SelectionSetIDLabel", string.Empty, string.Empty, 0);
+            model = new ObjectAttributeModel(attributeDefinition, Element, "SelectionSetID");
             FieldDefinitions.Add(new ChoiceFieldDefinition(this, model, model.Name));
             ((ChoiceFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).PickOnly = true;
             ((ChoiceFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).ChoiceDisplayMember = "Key";

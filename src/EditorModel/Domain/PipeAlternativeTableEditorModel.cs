@@ -23,7 +23,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 		/// early and the grid has no fields and no columns.
 		/// </summary>
 		public PipeAlternativeTableEditorModel(IModelingElementManager amanager, NumericPresentationManager anpm, DomainElementEventChannel achannel, UndoManager aundomanager, IDomainProject aprojectDomain, IAlternative alternative, IParentFormUIModel parentFormUIModel)
-			: base("PipeBreakAlternativeEditorModel", 69, amanager, anpm, achannel, aundomanager, aprojectDomain)
+			: base("PipeBreakAlternativeEditorModel", (int)ModelingElementType.IdahoPipe, amanager, anpm, achannel, aundomanager, aprojectDomain)
 		{
 			m_alternative = alternative;
 			m_parentFormUIModel = parentFormUIModel;
@@ -165,35 +165,35 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 				return;
 			}
 
-			IField fd = null;
+			IField field = null;
 
 			// ID
-			fd = Manager.ModelingElementField("ElementID");
-			FieldDefinitions.Add(new DomainFieldDefinition(this, fd, fd.Name, 0));
+			field = Manager.ModelingElementField("ElementID");
+			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, 0));
 
 			// Label
-			fd = Manager.ModelingElementField("Label");
-			FieldDefinitions.Add(new DomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue));
+			field = Manager.ModelingElementField("Label");
+			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue));
 			((FieldDefinitionBase)FieldDefinitions[FieldDefinitions.Count - 1]).ReadOnly = true;
 
 			// Breaks
-			fd = DomainElementField("PipeBreak_Breaks", "PipeBreak");
-			FieldDefinitions.Add(new DomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue));
+			field = DomainElementField("PipeBreak_Breaks", "PipeBreak");
+			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue));
 
 			// Use Individual Pipe Length Histories
-			fd = DomainElementField("PipeBreak_UseLocalLengthPipeHistory", "PipeBreak");
-			FieldDefinitions.Add(new DomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue));
+			field = DomainElementField("PipeBreak_UseLocalLengthPipeHistory", "PipeBreak");
+			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue));
 
 			// Actual pipe length history
-			fd = DomainElementField("PipeBreak_LengthPipeHistory", "PipeBreak");
-			FieldDefinitions.Add(new UnitizedDomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue, NumericPresentationManager[((IDomainField)fd).FieldType.NumericFormatterName]));
+			field = DomainElementField("PipeBreak_LengthPipeHistory", "PipeBreak");
+			FieldDefinitions.Add(new UnitizedDomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue, NumericPresentationManager[((IDomainField)field).FieldType.NumericFormatterName]));
 			((FieldDefinitionBase)FieldDefinitions[FieldDefinitions.Count - 1]).ReadOnlyDelegate = new ReadOnlyDelegate(GetLocalHistoryReadOnly);
 
 			// Pipe Break Group list
-			fd = new ReferenceField((DomainElementField("PipeBreak_PipeBreakGroupID", "PipeBreak") as IEditField));
+			field = new ReferenceField((DomainElementField("PipeBreak_PipeBreakGroupID", "PipeBreak") as IEditField));
 			// The group ID is wrapped in a ReferenceField so the cell shows the choice's Key while
 			// the Value is stored. PickOnly limits entries to the listed groups.
-			FieldDefinitions.Add(new ChoiceDomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue));
+			FieldDefinitions.Add(new ChoiceDomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue));
 			((ChoiceDomainFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).PickOnly = true;
 			((ChoiceDomainFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).ChoiceDisplayMember = "Key";
 			((ChoiceDomainFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).ChoiceValueMember = "Value";
@@ -203,8 +203,8 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 			((IFieldDefinition)FieldDefinitions[FieldDefinitions.Count - 1]).ExtraEditCommands.Add(new CommandItem(TextManager.Current["EditPipeBreakGroup"], new SimpleCommand(new CommandDelegate(EditPipeBreakGroup))));
 
 			// Cost of break
-			fd = DomainElementField("PipeBreak_CostOfBreak", "PipeBreak");
-			FieldDefinitions.Add(new UnitizedDomainFieldDefinition(this, fd, fd.Name, ((IEditField)fd).DefaultValue, NumericPresentationManager[((IDomainField)fd).FieldType.NumericFormatterName]));
+			field = DomainElementField("PipeBreak_CostOfBreak", "PipeBreak");
+			FieldDefinitions.Add(new UnitizedDomainFieldDefinition(this, field, field.Name, ((IEditField)field).DefaultValue, NumericPresentationManager[((IDomainField)field).FieldType.NumericFormatterName]));
 		}
 
 		#endregion // Event Handlers - private
@@ -223,12 +223,11 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 
 			if (!fieldsDictionary.Contains(fieldInfo))
 			{
-				IDomainDataSet domainDataSet = Manager.DomainDataSet;
-				int alternativeTypeId = domainDataSet.DomainDataSetType().AlternativeType(alternativeTypeName).Id;
+				int alternativeTypeId = Manager.DomainDataSet.DomainDataSetType().AlternativeType(alternativeTypeName).Id;
 
 				// The field is bound to the alternative ID that is active when it is first
 				// requested. Later changes reach it only through SetActiveAlternativeID.
-				fieldsDictionary[fieldInfo] = Manager.DomainDataSet.FieldManager.AlternativeField(fieldName, alternativeTypeId, 69, GetActiveAlternativeID(alternativeTypeName));
+				fieldsDictionary[fieldInfo] = Manager.DomainDataSet.FieldManager.AlternativeField(fieldName, alternativeTypeId, (int)ModelingElementType.IdahoPipe, GetActiveAlternativeID(alternativeTypeName));
 			}
 
 			return (IField)fieldsDictionary[fieldInfo];
@@ -315,7 +314,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
                 return choices;
 			}
 
-			ModelingElementManagerWrapper supportWrapper = new ModelingElementManagerWrapper(Manager.DomainDataSet.SupportElementManager(152), true, new DictionaryEntryEx(TextManager.Current["noneWithBrackets"], 0), Project.Options.ElementIdentifierFormat);
+			ModelingElementManagerWrapper supportWrapper = new ModelingElementManagerWrapper(Manager.DomainDataSet.SupportElementManager((int)ModelingElementType.PipeBreakGroup), true, new DictionaryEntryEx(TextManager.Current["noneWithBrackets"], 0), Project.Options.ElementIdentifierFormat);
 		    choices = supportWrapper.AvailableChoices(fd, id);
 
 		    return choices;

@@ -14,7 +14,7 @@ using Syrofen.Framework.EditorModel;
 
 using Syrofen.Water.PipeBreak.Calculations;
 
-using f = Syrofen.Support.Support.TextManager;
+using TextManager = Syrofen.Support.Support.TextManager;
 
 namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 {
@@ -197,7 +197,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 			int pipeBreakAlternativeID = GetAlternativeID(AlternativeNames.AlternativeType.PipeBreak);
 
 			field = Manager.ModelingElementField(FieldNames.State.ElementID);
-			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, (int)0));
+			FieldDefinitions.Add(new DomainFieldDefinition(this, field, field.Name, 0));
 
 			// The label is shown for identification only, so it is read-only in this grid.
 			field = Manager.ModelingElementField(FieldNames.StandardProperty.Label);
@@ -359,7 +359,7 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 		{
 			if (m_stringNoDataAvailable == null)
 			{
-				m_stringNoDataAvailable = f.Current["NoDataAvailable_ShortText"];
+				m_stringNoDataAvailable = TextManager.Current["NoDataAvailable_ShortText"];
 			}
 
 			return m_stringNoDataAvailable;
@@ -549,13 +549,13 @@ namespace Syrofen.Water.PipeBreak.EditorModel.Domain
 			if (!Project.IsOpen)
 			{
 				choices = new ArrayList();
-				choices.Add(new DictionaryEntryEx(f.Current["noneWithBrackets"], (int)0));
+				choices.Add(new DictionaryEntryEx(TextManager.Current["noneWithBrackets"], 0));
 			}
 			else
 			{
 				ModelingElementManagerWrapper choiceElementManager = new ModelingElementManagerWrapper(Manager.DomainDataSet.SupportElementManager((int)SupportElementType.IdahoPipeGroup),
 					true, 
-					new DictionaryEntryEx(f.Current["noneWithBrackets"], 0), 
+					new DictionaryEntryEx(TextManager.Current["noneWithBrackets"], 0), 
 					Project.Options.ElementIdentifierFormat);
 
 				choices = choiceElementManager.AvailableChoices(fd, id);
